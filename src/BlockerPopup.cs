@@ -1,0 +1,5 @@
+using DoozyUI;
+using UnityEngine;
+
+public class BlockerPopup : Popup {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum CharacterAvailability
+{
+	Unavailable = -1,
+	Locked,
+	Available
+}

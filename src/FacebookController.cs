@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FacebookController : MonoBehaviour
+{
+	void Start () {
+		Prime31.FacebookAndroid.init(true);
+	}
+}

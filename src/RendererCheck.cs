@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RendererCheck : MonoBehaviour
+{
+    public Platform platform;
+
+    private void OnBecameVisible()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SettingField : MonoBehaviour
+{
+	public UILabel fieldLabelText;
+
+	public UIInput inputField;
+}
