@@ -40,10 +40,10 @@ public class BonusController : Singleton<BonusController>,  ITileComponent
 			tileData.UpdateTileData (line, spriteName, Enums.TileType.notification, Enums.TileColorShem.Blue, true);
 		}
 
-		if (tileData.TileType == Enums.TileType.button && (useTyleType == Enums.TileType.undefine || useTyleType == Enums.TileType.notification)) {
+		if (tileData.TileType == Enums.TileType.button && (useTyleType == Enums.TileType.none || useTyleType == Enums.TileType.notification)) {
 			ResetParametrs();
 
-			if(useTyleType == Enums.TileType.undefine)
+			if(useTyleType == Enums.TileType.none)
 			{
 				OnCountChange();
 			}
@@ -54,10 +54,10 @@ public class BonusController : Singleton<BonusController>,  ITileComponent
 
 			useTyleType = Enums.TileType.button;
 
-		} else if (tileData.TileType == Enums.TileType.notification && (useTyleType == Enums.TileType.undefine || useTyleType == Enums.TileType.button)) {
+		} else if (tileData.TileType == Enums.TileType.notification && (useTyleType == Enums.TileType.none || useTyleType == Enums.TileType.button)) {
 			ResetParametrs();
 
-			if(useTyleType == Enums.TileType.undefine)
+			if(useTyleType == Enums.TileType.none)
 			{
 				OnCountChange();
 			}
@@ -228,7 +228,7 @@ public class BonusController : Singleton<BonusController>,  ITileComponent
 		}
 	}
 
-	private  Enums.TileType useTyleType = Enums.TileType.undefine;
+	private  Enums.TileType useTyleType = Enums.TileType.none;
 	private bool isButtonSessionUse = false;
 	private bool isNotificationSessionUse = false;
 	private bool forceShow;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Enums = Enums;
 
         public class HintController : Singleton<HintController>
         {
@@ -71,7 +70,7 @@ using Enums = Enums;
 		    public void OnExecuteHintObject(HintObject hint)
 		    {
 			    executerHintObjectFrame = Time.frameCount;
-			    if (hint.HintType == Enums.HintType.swither)
+			    if (hint.HintType == Enums.HintType.switcher)
 			    {
 				    if (SwitcherShowReset >= hintSwitcherReset)
 				    {
@@ -140,7 +139,7 @@ using Enums = Enums;
                 hintObjectUI.OnStopMove();
                 if (CurrentHintObject != null)
                 {
-                    if (CurrentHintObject.HintType == Enums.HintType.swither)
+                    if (CurrentHintObject.HintType == Enums.HintType.switcher)
                     {
                         SwitcherShowReset++;
                     }
@@ -238,7 +237,7 @@ using Enums = Enums;
             {
 				if (hintObjectToCheck != null)
 				{
-					if (hintObjectToCheck.HintType == Enums.HintType.swither) //Свитч разворот прибегающей уровня
+					if (hintObjectToCheck.HintType == Enums.HintType.switcher) //Свитч разворот прибегающей уровня
 					{
 						if (platformDirection == Enums.PlatformDirection.Right && hintObject == global::Enums.HintObject.swipeLeft)
 						{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DebugTools;
-using Enums;
+using static Enums;
 
 public sealed class PlatformsPool : MonoBehaviour
 {

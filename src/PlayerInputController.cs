@@ -1,5 +1,5 @@
 using System;
-using Enums;
+using static Enums;
 using UnityEngine;
 
 public class PlayerInputController : MonoBehaviour
@@ -15,7 +15,7 @@ public class PlayerInputController : MonoBehaviour
         SwipeDown
     }
 
-    public static Action<HintObject> onJumpAction = a => { };
+    public static Action<Enums.HintObject> onJumpAction = a => { };
 
     public class InputCommand
     {
@@ -240,7 +240,7 @@ public class PlayerInputController : MonoBehaviour
             {
                 player.Jump(direction);
 
-                onJumpAction?.Invoke(HintObject.tap);
+                onJumpAction?.Invoke(Enums.HintObject.tap);
 
                 this.currentCommand = null;
             }
@@ -251,7 +251,7 @@ public class PlayerInputController : MonoBehaviour
             {
                 player.Jump(PlayerController.JumpDirection.Left);
 
-                onJumpAction?.Invoke(HintObject.swipeLeft);
+                onJumpAction?.Invoke(Enums.HintObject.swipeLeft);
 
                 this.currentCommand = null;
             }
@@ -262,7 +262,7 @@ public class PlayerInputController : MonoBehaviour
             {
                 player.Jump(PlayerController.JumpDirection.Right);
 
-                onJumpAction?.Invoke(HintObject.swipeRight);
+                onJumpAction?.Invoke(Enums.HintObject.swipeRight);
 
                 this.currentCommand = null;
             }
@@ -282,7 +282,7 @@ public class PlayerInputController : MonoBehaviour
             {
                 player.Crouch();
 
-                onJumpAction?.Invoke(HintObject.swipeDown);
+                onJumpAction?.Invoke(Enums.HintObject.swipeDown);
 
                 this.currentCommand = null;
             }

@@ -198,11 +198,11 @@ public class SaveMeController : Singleton<SaveMeController>
 
     Enums.SaveMeType GetCorrectSaveMeType(string value)
     {
-        if (value == Enums.SaveMeType.currency.ToString())
+        if (string.Equals(value, Enums.SaveMeType.currency.ToString(), System.StringComparison.OrdinalIgnoreCase))
         {
            return Enums.SaveMeType.currency;
         }
-        else if (value == Enums.SaveMeType.ad.ToString())
+        else if (string.Equals(value, Enums.SaveMeType.ad.ToString(), System.StringComparison.OrdinalIgnoreCase))
         {
             return Enums.SaveMeType.ad;
         }

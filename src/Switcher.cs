@@ -1,4 +1,4 @@
-using Enums;
+using static Enums;
 using UnityEngine;
 
 public class Switcher : MonoBehaviour

@@ -32,6 +32,7 @@ public class ThemeController : Singleton<ThemeController>
 
     private void Start()
     {
+        SetThemeForSkin(SkinsController.Instance.GetCurrentSkinId());
     }
 
     public void SetDefaultLightning()

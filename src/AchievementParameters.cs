@@ -1,0 +1,5 @@
+public enum AchievementParameters
+{
+    UnlockedCharacters,
+    TIMES_MISS
+}

@@ -1,0 +1,4 @@
+public static class Tag
+{
+    public const string Player = "Player";
+}

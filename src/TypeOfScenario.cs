@@ -1,0 +1,6 @@
+public enum TypeOfScenario
+{
+    ConfigurateWithWage,
+    LevelBuilder,
+    MortalScenario
+}
