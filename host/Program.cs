@@ -17,7 +17,7 @@ public static class Program
             : dataDir;
         Directory.CreateDirectory(Application.persistentDataPath);
         GameScene.Load();
-        EngineLoop.Run(1f);
+        EngineLoop.Run(5.5f);
         Console.WriteLine(Usage);
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -27,6 +27,10 @@ public static class Program
                 break;
             }
             Console.WriteLine(Execute(line));
+            if (Application.QuitRequested)
+            {
+                break;
+            }
         }
     }
 

@@ -114,7 +114,7 @@ public class SceneBuilder
         {
             field.SetValue(owner, Activator.CreateInstance(type));
         }
-        else if (type.Assembly == gameAssembly && typeof(Component).IsAssignableFrom(type))
+        else if (type.Assembly == gameAssembly && typeof(Component).IsAssignableFrom(type) && type != typeof(AnaliticsEventTrigger))
         {
             field.SetValue(owner, known.FirstOrDefault(type.IsInstanceOfType));
         }
@@ -124,6 +124,10 @@ public class SceneBuilder
             GameObject child = new GameObject(field.Name);
             child.transform.SetParent(owner.transform, false);
             field.SetValue(owner, type == typeof(GameObject) ? child : type == typeof(Transform) ? child.transform : (object)child.AddComponent(type));
+            if (type == typeof(AnaliticsEventTrigger))
+            {
+                child.GetComponent<AnaliticsEventTrigger>().eventName = field.Name;
+            }
         }
         else if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
             && !typeof(IEnumerable).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)

@@ -244,7 +244,7 @@ public class TryCharacterController : Singleton<TryCharacterController>, ITileCo
             return;
         }
         isTempCharacterActivate = false;
-        CharacterController.Instance.CurrentCharacter = 0;
+        CharacterController.Instance.CurrentCharacter = PlayerPrefs.GetInt("PreviousCurrentCharacter");
         PlayerPrefs.SetInt("PreviousCurrentCharacter", -1);
         PlayerPrefs.Save();
         if (tempCharacterConfig != null)
