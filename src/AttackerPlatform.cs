@@ -17,6 +17,15 @@ public class AttackerPlatform : TimedPlatform
         platformForAttacker = platform;
     }
 
+    // its crouch hint is for the character on its part below (TimedPlatform.ExecuteHint), not on itself
+    public override void ExecuteHint()
+    {
+        if (additionalHintObject != null)
+        {
+            additionalHintObject.ExecuteHint(this);
+        }
+    }
+
     public void PlayAttaAnimation(bool inAir)
     {
         anim.SetTrigger(inAir ? "AttackInAir" : "AttackDown");

@@ -28,7 +28,7 @@ public class CharacterSelector : MonoBehaviour {
 			character.transform.localPosition = new Vector3(0,-140,-100);
 			charPivot.transform.localPosition = new Vector3(0,0,0);
 			
-			Material mat = character.GetComponentInChildren<Renderer>().material;
+			Material mat = character.GetComponentInChildren<Renderer>(true).material;
 			Shader shader = Shader.Find("Mobile/VertexLit");
 			switch (config.state)
 			{
@@ -49,7 +49,7 @@ public class CharacterSelector : MonoBehaviour {
 			}
 			GetComponent<UIDragScrollView>().scrollView = GetComponentInParent<UIScrollView>();
 			
-			animator = GetComponentInChildren<Animator>();
+			animator = GetComponentInChildren<Animator>(true);
 			animator.enabled = false;
 		}
 		catch{

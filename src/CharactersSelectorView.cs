@@ -39,25 +39,15 @@ public class CharactersSelectorView : BaseView
 	public override void OnEnable()
 	{
 		base.OnEnable();
-		if (characterSelectors.Count == 0)
-		{
-			InstantiateCharacters();
-		}
 		labelCoins.text = CoinsController.Instance.countOfCoins.ToString();
 		CenterOn(GetSelectorIndex(CharacterController.Instance.CurrentCharacter));
 	}
 
 	/// <summary>
-	/// Builds one carousel item for every character of the config, once, while the view is shown
-	/// (an item looks up its model's renderer and animator, which a hidden hierarchy does not give).
+	/// Builds one carousel item for every character of the config (ViewManager calls it once, while loading).
 	/// </summary>
 	public void InstantiateCharacters()
 	{
-		if (characterSelectors.Count != 0 || !gameObject.activeInHierarchy)
-		{
-			return;
-		}
-
 		List<CharacterConfig> characters = CharactersConfig.Instance.characters;
 		for (int i = 0; i < characters.Count; i++)
 		{

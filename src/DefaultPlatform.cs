@@ -18,6 +18,25 @@ public class DefaultPlatform : Platform
         }
     }
 
+    // the character that jumps back onto it is eaten, as on every platform of the tower
+    public override void OnJumpPlayerPrevious()
+    {
+        PlayerController.Instance.PutCharGameOver();
+        StopAllCoroutines();
+        base.OnJumpPlayerPrevious();
+        StartCoroutine(WaitAndEatCharacter());
+        LevelController.Instance.GameOver(Enums.DeathType.EATEN);
+    }
+
+    private IEnumerator WaitAndEatCharacter()
+    {
+        yield return new WaitForSeconds(0.25f);
+        anim.SetTrigger("attackPrevious");
+        yield return new WaitForSeconds(0.2f);
+        PlayerController.Instance.StartScaleToZero();
+        PlayerController.Instance.PlayEatAudio();
+    }
+
     public override void ExecuteSaveMe()
     {
         base.ExecuteSaveMe();

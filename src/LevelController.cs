@@ -36,18 +36,13 @@ public class LevelController : Singleton<LevelController>
         Messenger.Broadcast("StopCharactertSound");
         onGameOverAction(deathType);
 
-        SaveMeController saveMeController = Singleton<SaveMeController>.Instance;
-        if (saveMeController != null && saveMeController.ShowSaveMe())
+        if (Singleton<SaveMeController>.Instance.ShowSaveMe())
         {
             return;
         }
 
         PlayerController.Instance.gameCount++;
-        // the run alone (without the views) has no lose view to show
-        if (ViewManager.Instance != null)
-        {
-            ViewManager.Instance.ShowLoseViewDelayed(loseViewDelay);
-        }
+        ViewManager.Instance.ShowLoseViewDelayed(loseViewDelay);
     }
 
     // a save-me brought the character back: the level goes on and may end again

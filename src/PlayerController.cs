@@ -45,6 +45,7 @@ public class PlayerController : Singleton<PlayerController>
     public bool isPlayerJumpPrevious { get; private set; }
 
     private bool isSit;
+    private bool isFirstJump;
     private Platform jumpTarget;
     private Vector3 jumpEndPosition;
     private float jumpSpeed = 1f;
@@ -225,7 +226,8 @@ public class PlayerController : Singleton<PlayerController>
         StopMoveCoroutine();
         isJumping = true;
         isSit = false;
-        canDoubleJump = !fromAir;
+        canDoubleJump = false;
+        isFirstJump = !fromAir;
         currentJumpDirection = direction;
         origin.OnJumpStarted();
         SetAnimatorBool("sit", false);
@@ -353,7 +355,7 @@ public class PlayerController : Singleton<PlayerController>
     public void PutCharGameOver()
     {
         isPlayerEat = true;
-        canDoubleJump = false;
+        canDoubleJump = isFirstJump = false;
         SetAnimatorBool("dead", true);
     }
 
@@ -375,7 +377,7 @@ public class PlayerController : Singleton<PlayerController>
 
     public void StopJump()
     {
-        canDoubleJump = false;
+        canDoubleJump = isFirstJump = false;
         if (characterParticles != null)
         {
             characterParticles.StopTrailParticleSystem();
@@ -445,6 +447,12 @@ public class PlayerController : Singleton<PlayerController>
         while (progress < 1f)
         {
             yield return null;
+            // a jump from a platform can be doubled once it is under way (not in the frame it starts)
+            if (isFirstJump)
+            {
+                isFirstJump = false;
+                canDoubleJump = true;
+            }
             progress = Mathf.Min(1f, progress + Time.deltaTime * jumpSpeed / jumpTime);
             transform.position = Vector3.Lerp(from, to, progress) + Vector3.up * (jumpHeight * 4f * progress * (1f - progress));
         }

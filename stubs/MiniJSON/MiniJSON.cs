@@ -32,6 +32,32 @@ public class MiniJSON
         return builder.ToString();
     }
 
+    // String keys hash alike on every run (as on Unity's Mono), so a decoded table's order is repeatable.
+    private sealed class StableKeys : IEqualityComparer
+    {
+        public static readonly StableKeys Comparer = new StableKeys();
+
+        public new bool Equals(object x, object y)
+        {
+            return object.Equals(x, y);
+        }
+
+        public int GetHashCode(object key)
+        {
+            string text = key as string;
+            if (text == null)
+            {
+                return key.GetHashCode();
+            }
+            int hash = 17;
+            foreach (char c in text)
+            {
+                hash = hash * 31 + c;
+            }
+            return hash;
+        }
+    }
+
     private static void SkipWhite(string json, ref int index)
     {
         while (index < json.Length && char.IsWhiteSpace(json[index]))
@@ -51,7 +77,7 @@ public class MiniJSON
         char c = json[index];
         if (c == '{')
         {
-            Hashtable table = new Hashtable();
+            Hashtable table = new Hashtable(StableKeys.Comparer);
             value = table;
             index++;
             SkipWhite(json, ref index);

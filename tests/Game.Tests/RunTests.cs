@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The run: the tower, the jumps, the score, crystals, the hazards and the hints, played through the host's commands.
+public class RunTests : IDisposable
+{
+    private readonly List<Enums.DeathType> deaths = new List<Enums.DeathType>();
+
+    public RunTests()
+    {
+        Play.Start();
+        LevelController.onGameOverAction += this.OnGameOver;
+    }
+
+    public void Dispose()
+    {
+        LevelController.onGameOverAction -= this.OnGameOver;
+    }
+
+    private void OnGameOver(Enums.DeathType type)
+    {
+        this.deaths.Add(type);
+    }
+
+    private static PlayerController Player => PlayerController.Instance;
+
+    private static Platform After(Platform platform) => LevelBuilder.Instance.activePlatforms.Find(platform).Next.Value;
+
+    private static string Swipe(Platform target) => target.platformDirection == Enums.PlatformDirection.Left ? "swipe left" : "swipe right";
+
+    private static string Wrong(Platform target) => target.platformDirection == Enums.PlatformDirection.Left ? "swipe right" : "swipe left";
+
+    private static bool Deadly(Platform p) => p is EmptyPlatform || p.platformType == Enums.PlatformType.MORTAL;
+
+    // One platform up by the rules: crouch under an attacker, a double jump over an empty or mortal platform.
+    private static void Climb()
+    {
+        Platform next = Player.GetNextPlatform();
+        if (Player.currentPlatform is TimedPlatform timed && timed.isPartOfAttacker && !timed.isAttackerClose)
+        {
+            Play.Do("swipe down", "wait 0.5");
+        }
+        if (Deadly(next))
+        {
+            Play.Do(Swipe(next), Swipe(After(next)), "wait 0.4");
+        }
+        else
+        {
+            Play.Do(Swipe(next), "wait 0.4");
+        }
+    }
+
+    // Climbs by the rules until the character stands where `until` holds; false if that never came.
+    private static bool ClimbTo(Func<Platform, bool> until, int steps = 80)
+    {
+        for (int i = 0; i < steps && !until(Player.currentPlatform); i++)
+        {
+            Platform next = Player.GetNextPlatform();
+            if (Player.isPlayerEat || Player.isFalling || (Deadly(next) && Deadly(After(next))))
+            {
+                return false;
+            }
+            Climb();
+        }
+        return until(Player.currentPlatform);
+    }
+
+    // a platform the character leaves without an attacker catching it
+    private static bool Plain(Platform p) => !(p is TimedPlatform t && t.isPartOfAttacker);
+
+    private static bool IsSwitcherStart(Platform p) => p.isPlatformSwitcher && p.switcher.startPlatform == p;
+
+    private static bool IsPlainTimed(Platform p) => p is TimedPlatform t && !t.isPartOfAttacker && !(p is AttackerPlatform) && !p.isPlatformSwitcher && p.platformType == Enums.PlatformType.TIMED;
+
+    [Fact]
+    public void A_level_starts_on_the_laid_tower_and_the_camera_follows()
+    {
+        LinkedList<Platform> tower = LevelBuilder.Instance.activePlatforms;
+        Assert.True(tower.Count > 20);
+        Assert.Same(tower.First.Value, Player.currentPlatform);
+        Assert.Equal(tower.First.Value.destinationTransform.position, Player.transform.position);
+        Assert.Contains("player: platform 0 (DefaultPlatform", Play.Show());
+        float cameraY = CameraController.Instance.transform.position.y;
+        Assert.True(ClimbTo(p => Player.GetCountPlatformUnderPlayer() >= 4));
+        Assert.True(CameraController.Instance.transform.position.y > cameraY + 4f);
+    }
+
+    [Fact]
+    public void Jumps_score_each_platform_keep_the_best_with_its_marker_and_the_tower_is_recycled()
+    {
+        Play.Do("tap", "wait 0.4");
+        Assert.Contains("score=1 best=1", Play.Show());
+        Play.Do("swipe up", "wait 0.5");
+        Assert.Contains("score=1 best=1", Play.Show());
+        Assert.Equal(1, Player.GetCountPlatformUnderPlayer());
+
+        Platform first = LevelBuilder.Instance.activePlatforms.First.Value;
+        Assert.True(ClimbTo(p => ScoreManager.score >= 36, 60));
+        Assert.NotSame(first, LevelBuilder.Instance.activePlatforms.First.Value);
+        Assert.True(Player.GetCountPlatformOverPlayer() > 5);
+        int best = ScoreManager.score;
+
+        Play.Start(fresh: false);
+        Assert.Contains("score=0 best=" + best, Play.Show());
+        Platform marked = LevelBuilder.Instance.activePlatforms.Single(p => p.GetComponentInChildren<BestScoreObject>() != null);
+        Assert.Equal(best, LevelBuilder.Instance.activePlatforms.TakeWhile(p => p != marked).Count());
+    }
+
+    [Fact]
+    public void Crystals_are_collected_on_landing_and_kept()
+    {
+        Assert.True(ClimbTo(p => CoinsController.Instance.countOfCoins > 0));
+        int crystals = CoinsController.Instance.countOfCoins;
+        Play.Start(fresh: false);
+        Assert.Contains("crystals=" + crystals, Play.Show());
+    }
+
+    [Fact]
+    public void A_timed_platform_eats_after_its_delay_but_not_before()
+    {
+        Assert.True(ClimbTo(p => Plain(p) && IsPlainTimed(After(p))));
+        Play.Do(Swipe(Player.GetNextPlatform()), "wait 0.5");
+        Assert.Empty(this.deaths);
+        Play.Do("wait 2");
+        Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
+        Assert.Contains("eaten=True", Play.Show());
+    }
+
+    [Fact]
+    public void An_empty_platform_drops_the_character()
+    {
+        Assert.True(ClimbTo(p => Plain(p) && After(p) is EmptyPlatform));
+        Play.Do(Swipe(Player.GetNextPlatform()), "wait 1");
+        Assert.Equal(new[] { Enums.DeathType.FALL }, this.deaths);
+        Assert.Contains("falling=True", Play.Show());
+    }
+
+    [Fact]
+    public void A_mortal_platform_eats()
+    {
+        Assert.True(ClimbTo(p => Plain(p) && After(p).platformType == Enums.PlatformType.MORTAL, 120));
+        Play.Do(Swipe(Player.GetNextPlatform()), "wait 1");
+        Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
+    }
+
+    [Theory]
+    [InlineData("tap")]
+    [InlineData("old way")]
+    public void Off_a_switchers_open_end_the_character_falls(string move)
+    {
+        Assert.True(ClimbTo(IsSwitcherStart));
+        Play.Do(move == "tap" ? "tap" : Wrong(Player.GetNextPlatform()), "wait 1");
+        Assert.Equal(new[] { Enums.DeathType.FALL }, this.deaths);
+        Assert.Contains("falling=True", Play.Show());
+    }
+
+    [Fact]
+    public void A_swipe_the_wrong_way_jumps_back_onto_the_previous_platform_which_eats()
+    {
+        Play.Do("tap", "wait 0.4");
+        Play.Do(Wrong(Player.GetNextPlatform()), "wait 1");
+        Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
+        Assert.Contains("player: platform 0 (DefaultPlatform Right, next TimedPlatform Right) jumping=False falling=False eaten=True", Play.Show());
+    }
+
+    [Fact]
+    public void A_top_attacker_bites_unless_the_character_crouched()
+    {
+        Func<Platform, bool> underAttacker = p => p is TimedPlatform t && t.isPartOfAttacker && !(p is AttackerPlatform);
+        Assert.True(ClimbTo(underAttacker));
+        Play.Do("swipe down", "wait 0.6");
+        Assert.True(((TimedPlatform)Player.currentPlatform).isAttackerClose);
+        Climb();
+        Assert.Empty(this.deaths);
+
+        Play.Start();
+        Assert.True(ClimbTo(underAttacker));
+        Play.Do("wait 2");
+        Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
+        Assert.True(((TimedPlatform)Player.currentPlatform).attackerPlatformPart.GetComponent<Animator>().GetBool("attackerEat"));
+    }
+
+    [Fact]
+    public void Hints_show_for_switchers_attackers_and_double_taps_as_often_as_the_settings_allow()
+    {
+        var shown = new Dictionary<Enums.HintType, int>();
+        for (int run = 0; run < 4; run++)
+        {
+            HintObject last = null;
+            int steps = 0;
+            for (int i = 0; i < 80 && !Player.isPlayerEat && !Player.isFalling; i++)
+            {
+                HintObject hint = HintController.Instance.CurrentHintObject;
+                if (hint != null && hint != last && hint.show)
+                {
+                    string label = hint.HintType == Enums.HintType.doubleTap ? "Double tap!" : "Swipe!";
+                    Assert.Contains("HintObjecUI: labelHint=\"" + label + "\"", Play.Show());
+                    Assert.False(hint.HintType == Enums.HintType.topAttacker && Player.currentPlatform is AttackerPlatform);
+                    shown[hint.HintType] = shown.GetValueOrDefault(hint.HintType) + 1;
+                }
+                // a hint goes once the move it asks for is done
+                steps = hint != null && hint == last ? steps + 1 : 0;
+                Assert.True(steps < 2, "hint kept after its move: " + hint?.HintType);
+                last = hint;
+                if (Deadly(Player.GetNextPlatform()) && Deadly(After(Player.GetNextPlatform())))
+                {
+                    break;
+                }
+                Climb();
+            }
+            Play.Start(fresh: false);
+        }
+        Settings settings = SettingsManager.Instance.settings;
+        Assert.Equal(settings.hintSwitcherMax, shown.GetValueOrDefault(Enums.HintType.switcher));
+        Assert.Equal(settings.hintDoubleTapMax, shown.GetValueOrDefault(Enums.HintType.doubleTap));
+        Assert.InRange(shown.GetValueOrDefault(Enums.HintType.topAttacker), 1, settings.hintTopAttackerMax);
+    }
+}
