@@ -86,6 +86,8 @@ namespace UnityEngine
         // Destroys every object (with OnDisable/OnDestroy) and clears time, FrameStep, input, registered assets and the quit request.
         public static void Reset()
         {
+            // As a scene unload: every behaviour is disabled while the others still live, then all are destroyed.
+            foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.enabledCalled) { mb.enabledCalled = false; Call(mb, "OnDisable"); }
             foreach (GameObject go in objects.ToArray()) if (go.transform.parentTransform == null) DestroyNow(go);
             objects.Clear();
             behaviours.Clear();

@@ -14,6 +14,8 @@ public static class Fresh
     {
         EngineLoop.Reset();
         UnityEngine.Random.InitState(0);
+        RewardedAdService.Available = true;
+        BillingService.PaysForTests = false;
         foreach (Type type in new[] { typeof(CharactersConfig), typeof(CharacterSkinsConfig), typeof(InfoSettings), typeof(AchievementsManager) })
         {
             type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
