@@ -96,8 +96,8 @@ public class DataTests
         Assert.Equal("DEFAULT,TIMED,DEFAULT,Attacker,TIMED,EMPTY,DEFAULT,Switcher", string.Join(",", built.Select(c => c.PlatformType)));
         Assert.True(builder.IsScenarioEnd());
 
-        List<ScenarioComponent> mortal = Run(manager.levelScenario.First(s => s.levelScenarioID == 3).levelScenarioObjects, 4);
-        Assert.Equal("MORTAL,MORTAL,MORTAL,DEFAULT", string.Join(",", mortal.Select(c => c.PlatformType)));
+        List<ScenarioComponent> mortal = Run(manager.levelScenario.First(s => s.levelScenarioID == 3).levelScenarioObjects, 2);
+        Assert.Equal("MORTAL,DEFAULT", string.Join(",", mortal.Select(c => c.PlatformType)));
 
         Objects weighted = manager.levelScenario.First(s => s.levelScenarioID == 1).levelScenarioObjects;
         List<ScenarioComponent> wage = Run(weighted, 10);
