@@ -5,7 +5,6 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
-		public Vector2 delta;
 		public Vector2 totalDelta;
 	}
 
@@ -30,7 +29,6 @@ public class UICamera : MonoBehaviour
 	{
 		Press(target, true);
 		Send(target, "OnDragStart", null);
-		currentTouch.delta = delta;
 		currentTouch.totalDelta = delta;
 		Send(target, "OnDrag", delta);
 		Send(target, "OnDragEnd", null);

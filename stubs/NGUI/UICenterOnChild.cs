@@ -10,8 +10,6 @@ public class UICenterOnChild : MonoBehaviour
 	private UIScrollView mScrollView;
 	private GameObject mCenteredObject;
 
-	public GameObject centeredObject { get { return mCenteredObject; } }
-
 	void OnEnable()
 	{
 		mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);

@@ -3,14 +3,11 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
-	// Places the active children in cells, row by row (or column by column), in child order.
+	// Places the active children in cells, row by row, in child order.
 	public void Reposition()
 	{
 		int index = 0;
@@ -21,9 +18,7 @@ public class UIGrid : MonoBehaviour
 			int line = maxPerLine > 0 ? index / maxPerLine : 0;
 			int cell = maxPerLine > 0 ? index % maxPerLine : index;
 			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * cell, -cellHeight * line, z)
-				: new Vector3(cellWidth * line, -cellHeight * cell, z);
+			child.localPosition = new Vector3(cellWidth * cell, -cellHeight * line, z);
 			index++;
 		}
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);

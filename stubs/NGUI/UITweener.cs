@@ -19,12 +19,6 @@ public abstract class UITweener : MonoBehaviour
 	private bool mStarted;
 	private float mDelayLeft;
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected abstract void OnUpdate(float t, bool isFinished);
 
 	void Update()
@@ -91,16 +85,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 		OnUpdate(t, isFinished);
 	}
-
-	public void Play(bool forward)
-	{
-		mDirection = forward ? 1f : -1f;
-		enabled = true;
-	}
-
-	public void PlayForward() { Play(true); }
-
-	public void PlayReverse() { Play(false); }
 
 	public void ResetToBeginning()
 	{

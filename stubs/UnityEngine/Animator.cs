@@ -94,12 +94,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-
-        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
 
         // layer -1 means the first layer; normalizedTime -infinity keeps the current time when the state is already playing.
         public void Play(string stateName, int layer, float normalizedTime = float.NegativeInfinity)
@@ -116,9 +110,6 @@ namespace UnityEngine
         }
 
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = Mathf.Clamp01(weight); }
-
-        // The base layer weighs 1; others 0 until set.
-        public float GetLayerWeight(int layerIndex) { float w; return layerWeights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

@@ -14,8 +14,6 @@ namespace UnityEngine
         private float startTime;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool loop { get; set; }
 
         public bool isPlaying

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        public bool isTrigger { get; set; }
-
         // World axis-aligned bounds; a bare Collider has no shape and touches nothing.
         internal virtual bool GetWorldBounds(out Vector3 min, out Vector3 max)
         {

@@ -12,11 +12,8 @@ namespace UnityEngine
         public float a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -24,12 +21,7 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-        public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
         public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-        public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-        public static Color operator *(float d, Color a) { return a * d; }
-        public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
         public static bool operator ==(Color a, Color b) { return a.Equals(b); }
         public static bool operator !=(Color a, Color b) { return !a.Equals(b); }
 
@@ -74,53 +66,8 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
-    // Blend mode is linear between keys, as Unity's default.
-    [Serializable]
     public class Gradient
     {
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-        public Color Evaluate(float time)
-        {
-            Color c = Color.white;
-            if (colorKeys != null && colorKeys.Length > 0)
-            {
-                int i = 0;
-                while (i < colorKeys.Length && colorKeys[i].time < time) i++;
-                if (i == 0) c = colorKeys[0].color;
-                else if (i == colorKeys.Length) c = colorKeys[i - 1].color;
-                else
-                {
-                    GradientColorKey k0 = colorKeys[i - 1], k1 = colorKeys[i];
-                    float span = k1.time - k0.time;
-                    c = Color.Lerp(k0.color, k1.color, span > 0f ? (time - k0.time) / span : 0f);
-                }
-            }
-            float alpha = 1f;
-            if (alphaKeys != null && alphaKeys.Length > 0)
-            {
-                int i = 0;
-                while (i < alphaKeys.Length && alphaKeys[i].time < time) i++;
-                if (i == 0) alpha = alphaKeys[0].alpha;
-                else if (i == alphaKeys.Length) alpha = alphaKeys[i - 1].alpha;
-                else
-                {
-                    GradientAlphaKey k0 = alphaKeys[i - 1], k1 = alphaKeys[i];
-                    float span = k1.time - k0.time;
-                    alpha = Mathf.Lerp(k0.alpha, k1.alpha, span > 0f ? (time - k0.time) / span : 0f);
-                }
-            }
-            c.a = alpha;
-            return c;
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds(Realtime), WaitForFixedUpdate, WaitForEndOfFrame (headless, for this game's scripts).
+// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds, WaitForFixedUpdate, WaitForEndOfFrame (headless, for this game's scripts).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -24,13 +24,6 @@ namespace UnityEngine
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }

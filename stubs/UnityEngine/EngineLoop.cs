@@ -296,8 +296,7 @@ namespace UnityEngine
                 case WaitForEndOfFrame _:
                     return false;
                 case WaitForSeconds _:
-                case WaitForSecondsRealtime _:
-                    return (c.waitingFor is WaitForSeconds ? Time.timeD : Time.unscaledTimeD) + Epsilon >= c.resumeAt;
+                    return Time.timeD + Epsilon >= c.resumeAt;
                 case Coroutine other:
                     return other.finished;
                 default:
@@ -350,7 +349,6 @@ namespace UnityEngine
                 co.yieldFrame = Time.frameCount;
                 co.yieldFixedStep = fixedSteps;
                 if (y is WaitForSeconds w) co.resumeAt = Time.timeD + w.seconds;
-                if (y is WaitForSecondsRealtime r) co.resumeAt = Time.unscaledTimeD + r.seconds;
                 return;
             }
         }

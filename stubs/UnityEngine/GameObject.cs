@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool active = true;
         internal bool isPrefab;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -28,8 +26,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return active; } }
 

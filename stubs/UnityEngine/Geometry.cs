@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.extentsValue = size * 0.5f; }
 
-        public Vector3 extents { get { return extentsValue; } set { extentsValue = value; } }
         public Vector3 size { get { return extentsValue * 2f; } set { extentsValue = value * 0.5f; } }
         public Vector3 min { get { return center - extentsValue; } }
         public Vector3 max { get { return center + extentsValue; } }
@@ -34,7 +33,6 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-        public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
     }
 
     [Serializable]
@@ -42,8 +40,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     // Evaluates linearly between keys (tangents are not kept); clamps before the first and after the last key.
@@ -53,7 +49,6 @@ namespace UnityEngine
         private Keyframe[] keyframes;
 
         public AnimationCurve() { this.keys = null; }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys
         {

@@ -6,11 +6,11 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        A = 97,
+        D = 100,
+        S = 115,
+        W = 119
     }
 
     public static class Input
@@ -40,7 +40,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(string name) { return down.Contains(ToKeyCode(name)); }
 
-        // Unity's key names: "w", "escape", "space", "return".
+        // Unity's key names: "w", "a", "s", "d".
         private static KeyCode ToKeyCode(string name)
         {
             KeyCode key;

@@ -21,8 +21,6 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null && c.gameObject != null) c.gameObject.name = value; else objectName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
@@ -47,8 +45,6 @@ namespace UnityEngine
             if (obj != null && !EngineLoop.pendingDestroy.Contains(obj)) EngineLoop.pendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
-
         // Only one scene is ever loaded here, so nothing is unloaded; Unity's root-only rule is still reported.
         public static void DontDestroyOnLoad(Object target)
         {
@@ -59,8 +55,6 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) { return EngineLoop.FindObjects(type).FirstOrDefault(); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object[] FindObjectsOfType(Type type) { return EngineLoop.FindObjects(type).ToArray(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return EngineLoop.FindObjects(typeof(T)).Cast<T>().ToArray(); }
 

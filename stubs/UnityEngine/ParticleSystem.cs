@@ -1,32 +1,18 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem (headless, for this game's scripts): no particles; play state is kept.
 namespace UnityEngine
 {
-    // A played system is playing for main.duration seconds of scaled time, or until Stop when main.loop is set.
-    // Defaults are a one-second burst (the game's systems are one-shot effects).
+    // A played system is playing for one second of scaled time (the game's systems are one-shot effects).
     public class ParticleSystem : Component
     {
         private bool playing;
         private float startTime;
         private float duration = 1f;
-        private bool loop;
-
-        public struct MainModule
-        {
-            private readonly ParticleSystem system;
-
-            internal MainModule(ParticleSystem system) { this.system = system; }
-
-            public float duration { get { return system.duration; } set { system.duration = value; } }
-            public bool loop { get { return system.loop; } set { system.loop = value; } }
-        }
-
-        public MainModule main { get { return new MainModule(this); } }
 
         public bool isPlaying
         {
             get
             {
-                if (playing && !loop && Time.time - startTime >= duration) playing = false;
+                if (playing && Time.time - startTime >= duration) playing = false;
                 return playing;
             }
         }

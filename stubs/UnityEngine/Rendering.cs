@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer, Material, Shader, Mesh, MeshFilter, Light, Camera and RenderSettings (headless, for this game's scripts).
+// Stand-in for Unity's UnityEngine.Renderer, MeshRenderer, Material, Shader, Mesh, MeshFilter, Light, Camera and RenderSettings (headless, for this game's scripts).
 using System;
 using System.Collections.Generic;
 
@@ -44,8 +44,6 @@ namespace UnityEngine
         private Material shared;
         private Material instance;
 
-        public bool enabled { get; set; } = true;
-
         public Material sharedMaterial
         {
             get { return shared; }
@@ -70,8 +68,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class Mesh : Object
     {

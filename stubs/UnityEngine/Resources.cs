@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         public TextAsset(byte[] bytes) { data = bytes ?? new byte[0]; }
 
         public string text
@@ -21,8 +20,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
 
         public override string ToString() { return text; }
     }
@@ -45,8 +42,6 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static Object Load(string path, Type systemTypeInstance)
         {

@@ -8,8 +8,7 @@ namespace UnityEngine
     public enum TextureFormat
     {
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public class Texture : Object
@@ -68,13 +67,10 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
             pixels = new Color32[width * height];
         }
 
         public static RenderTexture active { get; set; }
-
-        public int depth { get; set; }
 
         internal Color32 GetPixel(int x, int y)
         {

@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledTime { get { return (float)unscaledTimeD; } }
-
         public static float unscaledDeltaTime { get; internal set; }
 
         public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
