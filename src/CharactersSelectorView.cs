@@ -125,17 +125,14 @@ public class CharactersSelectorView : BaseView
 	{
 		int index = GetSelectorIndex(CharacterController.Instance.CurrentCharacter);
 		CenterOn(index);
-		if (index >= 0)
-		{
-			characterSelectors[index].BothCharacter();
-		}
+		characterSelectors[index].BothCharacter();
 		purchaseParticleSystem.Play(true);
 		purchaseAudio.PlayEffect(true);
 	}
 
 	private int GetSelectorIndex(int characterId)
 	{
-		return characterSelectors.FindIndex(p => p.GetConfig() != null && p.GetConfig().id == characterId);
+		return characterSelectors.FindIndex(p => p.GetConfig().id == characterId);
 	}
 
 	/// <summary>
@@ -143,10 +140,6 @@ public class CharactersSelectorView : BaseView
 	/// </summary>
 	private void CenterOn(int index)
 	{
-		if (characterSelectors.Count == 0)
-		{
-			return;
-		}
 		index = Mathf.Clamp(index, 0, characterSelectors.Count - 1);
 		CharacterSelector characterSelector = characterSelectors[index];
 		if (centeredSelector != null && centeredSelector != characterSelector)

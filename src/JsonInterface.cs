@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Globalization;
 
 public abstract class JsonInterface
 {
@@ -27,7 +25,7 @@ public abstract class JsonInterface
             Hashtable result = new Hashtable();
             foreach (DictionaryEntry entry in (IDictionary)value)
             {
-                result[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = ToJsonValue(entry.Value);
+                result[entry.Key] = ToJsonValue(entry.Value);
             }
             return result;
         }

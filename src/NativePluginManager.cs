@@ -12,19 +12,16 @@ public static class NativePluginManager
 
     public static void ShowShareDialog(string title, string message, string link, string imagePath, Dictionary<string, string> extras)
     {
-        if (extras != null)
+        if (extras.ContainsKey(subjectExtra))
         {
-            if (extras.ContainsKey(subjectExtra))
-            {
-                title = extras[subjectExtra];
-            }
-            if (extras.ContainsKey(textExtra))
-            {
-                message = extras[textExtra];
-            }
+            title = extras[subjectExtra];
+        }
+        if (extras.ContainsKey(textExtra))
+        {
+            message = extras[textExtra];
         }
 
-        if (imagePath != null && imagePath.StartsWith("file://"))
+        if (imagePath.StartsWith("file://"))
         {
             imagePath = imagePath.Substring("file://".Length);
         }

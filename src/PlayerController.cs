@@ -131,7 +131,7 @@ public class PlayerController : Singleton<PlayerController>
         currentPlatform = LevelBuilder.Instance.activePlatforms.First.Value;
         currentPlatform.ResetScore();
         transform.position = currentPlatform.destinationTransform.position;
-        SetAnimatorBool("dead", false);
+        animator.SetBool("dead", false);
         onCurrentPlatformChange(currentPlatform);
         onStartGame();
     }
@@ -230,8 +230,8 @@ public class PlayerController : Singleton<PlayerController>
         isFirstJump = !fromAir;
         currentJumpDirection = direction;
         origin.OnJumpStarted();
-        SetAnimatorBool("sit", false);
-        SetAnimatorTrigger("jump");
+        animator.SetBool("sit", false);
+        animator.SetTrigger("jump");
         playerSoundPlay.PlayJumpSound();
         if (characterParticles != null)
         {
@@ -278,7 +278,7 @@ public class PlayerController : Singleton<PlayerController>
     public void Crouch()
     {
         isCrouch = true;
-        SetAnimatorBool("crouch", true);
+        animator.SetBool("crouch", true);
         currentPlatform.DoSwipeAction();
         StartCoroutine(CrouchCorout(currentPlatform));
     }
@@ -286,13 +286,13 @@ public class PlayerController : Singleton<PlayerController>
     public void SitDown()
     {
         isSit = true;
-        SetAnimatorBool("sit", true);
+        animator.SetBool("sit", true);
     }
 
     public void StandUp()
     {
         isSit = false;
-        SetAnimatorBool("sit", false);
+        animator.SetBool("sit", false);
     }
 
     // a switcher's open end or an empty platform: the character falls down the tower and the game is over
@@ -307,7 +307,7 @@ public class PlayerController : Singleton<PlayerController>
         StopJump();
         jumpTarget = null;
         isFalling = true;
-        SetAnimatorTrigger("fall");
+        animator.SetTrigger("fall");
         onPlayerStartFall();
         LevelController.Instance.GameOver(deathType);
         moveCoroutine = StartCoroutine(FallCorout(column));
@@ -339,30 +339,27 @@ public class PlayerController : Singleton<PlayerController>
         isFalling = false;
         isPlayerJumpPrevious = false;
         transform.localScale = Vector3.one;
-        if (currentPlatform != null)
-        {
-            transform.position = currentPlatform.destinationTransform.position;
-        }
-        SetAnimatorBool("dead", false);
+        transform.position = currentPlatform.destinationTransform.position;
+        animator.SetBool("dead", false);
     }
 
     public void CallAfterPlayerWasFallOnPlatform()
     {
         isFalling = false;
-        SetAnimatorTrigger("standUp");
+        animator.SetTrigger("standUp");
     }
 
     public void PutCharGameOver()
     {
         isPlayerEat = true;
         canDoubleJump = isFirstJump = false;
-        SetAnimatorBool("dead", true);
+        animator.SetBool("dead", true);
     }
 
     public void PlayEatAudio()
     {
         eatAudio.PlayEffect(true);
-        SetAnimatorBool("dead", true);
+        animator.SetBool("dead", true);
     }
 
     public void ResetSoundPitch()
@@ -482,7 +479,7 @@ public class PlayerController : Singleton<PlayerController>
             return;
         }
 
-        SetAnimatorTrigger("land");
+        animator.SetTrigger("land");
         if (characterParticles != null)
         {
             characterParticles.PlayIdleParticleSystem();
@@ -555,7 +552,7 @@ public class PlayerController : Singleton<PlayerController>
             yield return null;
         }
         isCrouch = false;
-        SetAnimatorBool("crouch", false);
+        animator.SetBool("crouch", false);
         platform.OnPressUp();
     }
 
@@ -620,21 +617,5 @@ public class PlayerController : Singleton<PlayerController>
             }
         }
         return below;
-    }
-
-    private void SetAnimatorBool(string name, bool value)
-    {
-        if (animator != null)
-        {
-            animator.SetBool(name, value);
-        }
-    }
-
-    private void SetAnimatorTrigger(string name)
-    {
-        if (animator != null)
-        {
-            animator.SetTrigger(name);
-        }
     }
 }

@@ -11,10 +11,6 @@ public class SharePlayerDeathContent : MonoBehaviour
 	public System.Action<string, Texture2D> complete;
 	public Camera camera;
 
-	private bool shareStarted;
-
-	public bool ShareStarted { get { return shareStarted; } }
-
 	int resWidth = 1024;
 	int resHeight = 1024;
 
@@ -27,7 +23,6 @@ public class SharePlayerDeathContent : MonoBehaviour
 
 	IEnumerator CreateTexture()
 	{
-		shareStarted = true;
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		string destination = System.IO.Path.Combine(Application.persistentDataPath, GetFileNamePng());
@@ -49,7 +44,6 @@ public class SharePlayerDeathContent : MonoBehaviour
 		{
 			complete(destination, polaroid);
 		}
-		shareStarted = false;
 	}
 
 	private string GetFileNamePng()

@@ -7,7 +7,7 @@ public class StoredGameData : JsonInterface
 
     public override void FromJson(Hashtable json)
     {
-        data = json != null ? new Hashtable(json) : new Hashtable();
+        data = json;
     }
 
     public override void ToJsonObject(Hashtable json)

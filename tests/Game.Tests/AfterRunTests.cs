@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,51 +6,10 @@ using Xunit;
 // After a run: save me, the result screen and its tiles, free gift, rate us, share, leaderboard.
 public class AfterRunTests
 {
-    public AfterRunTests()
-    {
-        UnityEngine.Random.InitState(1);
-        RewardedAdService.Available = true;
-        RewardedAdService.Shown.Clear();
-        StoreReviewService.Pages.Clear();
-        NativeShareService.Requests.Clear();
-        LeaderboardService.Opened.Clear();
-        LeaderboardService.Scores.Clear();
-    }
-
-    private static string Side(Platform platform, bool right = true)
-    {
-        return (platform.platformDirection == Enums.PlatformDirection.Left) == right ? "swipe left" : "swipe right";
-    }
-
-    // Climbs by the rules until the score is reached: crouch under attackers, jump over empty and mortal platforms.
+    // Climbs by the rules until the score is reached.
     private static void Climb(int score)
     {
-        for (int i = 0; i < 100 && ScoreManager.score < score; i++)
-        {
-            PlayerController player = PlayerController.Instance;
-            if (player.currentPlatform is TimedPlatform timed && timed.isPartOfAttacker && !timed.isAttackerClose)
-            {
-                Play.Do("swipe down", "wait 0.5");
-            }
-            Platform next = player.GetNextPlatform();
-            if (next is EmptyPlatform || (next is MortalPlatfrom mortal && mortal.platformType == Enums.PlatformType.MORTAL))
-            {
-                Play.Do(Side(next), Side(LevelBuilder.Instance.activePlatforms.Find(next).Next.Value));
-            }
-            else
-            {
-                Play.Do(Side(next));
-            }
-            Play.Do("wait 0.4");
-        }
-        Assert.True(ScoreManager.score >= score, Play.Show());
-    }
-
-    // Jumps the wrong way and falls.
-    private static string Die()
-    {
-        Play.Do(Side(PlayerController.Instance.GetNextPlatform(), false), "wait 3");
-        return Play.Show();
+        Assert.True(Play.ClimbTo(p => ScoreManager.score >= score, 100), Play.Show());
     }
 
     private static string[] Tiles(string show)
@@ -72,7 +30,7 @@ public class AfterRunTests
         Play.Start();
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
         int score = ScoreManager.score;
-        Assert.Contains("SaveMeView:", Die());
+        Assert.Contains("SaveMeView:", Play.Die());
         Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
         Assert.Single(RewardedAdService.Shown);
         Assert.DoesNotContain("SaveMeView", Play.Show());
@@ -92,19 +50,19 @@ public class AfterRunTests
         int crystals = CoinsController.Instance.countOfCoins;
         foreach (int price in new[] { 35, 70 })
         {
-            Assert.Contains("priceLabel=\"" + price + "\"", Die());
+            Assert.Contains("priceLabel=\"" + price + "\"", Play.Die());
             Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
             Assert.Equal(crystals -= price, CoinsController.Instance.countOfCoins);
             Climb(ScoreManager.score + 1);
         }
-        string third = Die();
+        string third = Play.Die();
         Assert.Contains("SaveMeView:", third);
         Assert.DoesNotContain("priceLabel", third);
         Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
         Assert.Single(RewardedAdService.Shown);
         Assert.Equal(crystals, CoinsController.Instance.countOfCoins);
         Climb(ScoreManager.score + 1);
-        string fourth = Die();
+        string fourth = Play.Die();
         Assert.DoesNotContain("SaveMeView", fourth);
         Assert.Contains("GameCompleteView:", fourth);
     }
@@ -114,7 +72,7 @@ public class AfterRunTests
     {
         Play.Start();
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
-        Assert.Contains("SaveMeView:", Die());
+        Assert.Contains("SaveMeView:", Play.Die());
         Play.Do("click SaveMeView.OnNoButtonClick", "wait 1");
         string show = Play.Show();
         Assert.DoesNotContain("SaveMeView", show);
@@ -124,7 +82,7 @@ public class AfterRunTests
         RewardedAdService.Available = false;
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
-        show = Die();
+        show = Play.Die();
         Assert.DoesNotContain("SaveMeView", show);
         Assert.Contains("GameCompleteView:", show);
         Assert.Equal(2, PlayerController.Instance.gameCount);
@@ -133,7 +91,7 @@ public class AfterRunTests
         RewardedAdService.Available = true;
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
-        Assert.Contains("SaveMeView:", Die());
+        Assert.Contains("SaveMeView:", Play.Die());
         RewardedAdService.Available = false;
         Play.Do("click SaveMeView.OnYesButtonClick", "wait 1");
         show = Play.Show();
@@ -144,23 +102,32 @@ public class AfterRunTests
     }
 
     [Fact]
-    public void Result_screen_shows_scores_and_tiles_by_priority_and_play_starts_a_new_run()
+    public void Result_screen_shows_scores_and_tiles_by_priority_rate_us_opens_the_store_once_and_play_starts_a_new_run()
     {
         Play.Start();
         Play.Do("tap", "wait 1");
-        string show = Die();
+        string show = Play.Die();
         Assert.Contains("GameCompleteView: crystalLabel=\"" + CoinsController.Instance.countOfCoins + "\" scoreLabel=\"1\" bestScoreLabel=\"1\"", show);
         Assert.Equal(new[] { "TileComponent: mainLabel=\"Get your free gift!\"" }, Tiles(show));
         for (int game = 2; game <= SettingsManager.Instance.settings.rateUsAfterGame; game++)
         {
+            Assert.DoesNotContain("Rate us!", show);
             Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
-            show = Die();
+            show = Play.Die();
         }
         Assert.Contains("scoreLabel=\"0\" bestScoreLabel=\"1\"", show);
         Assert.Equal(new[] { "Rate us!", "Watch a video" }, TilesTopDown());
+        Assert.Contains("TileComponent #1: mainLabel=\"Rate us!\"", show);
+        Play.Do("click TileComponent.OnClickEvent 1", "wait 2");
+        Assert.Equal(new[] { RateUsController.Instance.androidId }, StoreReviewService.Pages);
+        Assert.NotEmpty(RateUsController.Instance.androidId);
+        Assert.DoesNotContain("Rate us!", Play.Show());
+        // once opened it is not offered again, even with no gap between offers
+        SettingsManager.Instance.settings.rateUsGap = 0;
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
-        Die();
+        Play.Die();
         Assert.Equal(new[] { "Get your free gift!", "Watch a video" }, TilesTopDown());
+        Assert.Single(StoreReviewService.Pages);
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2", "tap", "wait 1");
         Assert.Contains("GameView: scoreValueText=\"1\"", Play.Show());
     }
@@ -169,7 +136,7 @@ public class AfterRunTests
     public void Free_gift_pays_taps_and_the_prize_then_counts_down_to_the_next()
     {
         Play.Start();
-        Die();
+        Play.Die();
         int crystals = CoinsController.Instance.countOfCoins;
         Play.Do("click TileComponent.OnClickEvent", "wait 1");
         Assert.Contains("GiftView:", Play.Show());
@@ -184,33 +151,8 @@ public class AfterRunTests
 
         int next = PlayerPrefs.GetInt("GiftNextTime");
         Play.Start(fresh: false);
-        Assert.Contains("mainLabel=\"Free gift in ", Die());
+        Assert.Contains("mainLabel=\"Free gift in ", Play.Die());
         Assert.Equal(next, PlayerPrefs.GetInt("GiftNextTime"));
-    }
-
-    [Fact]
-    public void Rate_us_opens_the_store_page_once_and_is_not_offered_again()
-    {
-        Play.Start();
-        string show = "";
-        for (int game = 1; game <= SettingsManager.Instance.settings.rateUsAfterGame; game++)
-        {
-            Assert.DoesNotContain("Rate us!", show);
-            Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
-            show = Die();
-        }
-        Assert.Contains("TileComponent #1: mainLabel=\"Rate us!\"", show);
-        Play.Do("click TileComponent.OnClickEvent 1", "wait 2");
-        Assert.Equal(new[] { RateUsController.Instance.androidId }, StoreReviewService.Pages);
-        Assert.NotEmpty(RateUsController.Instance.androidId);
-        Assert.DoesNotContain("Rate us!", Play.Show());
-        SettingsManager.Instance.settings.rateUsGap = 0;
-        for (int game = 0; game < 2; game++)
-        {
-            Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
-            Assert.DoesNotContain("Rate us!", Die());
-        }
-        Assert.Single(StoreReviewService.Pages);
     }
 
     [Fact]
@@ -218,7 +160,7 @@ public class AfterRunTests
     {
         Play.Start();
         Play.Do("tap", "wait 1");
-        Die();
+        Play.Die();
         Play.Do("click GameCompleteView.OnShareEvent", "wait 3");
         Assert.Contains("polaroidLabel=\"#1\"", Play.Show());
         NativeShareService.Request request = Assert.Single(NativeShareService.Requests);

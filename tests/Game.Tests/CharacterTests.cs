@@ -6,9 +6,6 @@ using Xunit;
 // Issue 6: the carousel, winning, trying and buying a character, themes.
 public class CharacterTests
 {
-    // Taps on without ever swiping, so the character falls at the first turn; the result screen follows.
-    private static readonly string[] Die = Enumerable.Range(0, 15).SelectMany(i => new[] { "tap", "wait 0.5" }).Append("wait 4").ToArray();
-
     private static CharacterConfig Character(int id)
     {
         return CharactersConfig.Instance.characters.Find(c => c.id == id);
@@ -40,7 +37,7 @@ public class CharacterTests
     {
         Play.Start();
         CoinsController.Instance.WinCoins(150);
-        Play.Do(Die);
+        Play.Die();
         Assert.Contains("UnpackCharacterView", Play.Do("click TileComponent.OnClickEvent " + Tile("Win a character!"), "show"));
     }
 
@@ -109,16 +106,18 @@ public class CharacterTests
     private static string TryCharacter()
     {
         Play.Start();
-        for (int i = 0; i < 4; i++)
+        Play.Die();
+        for (int i = 1; i < 4; i++)
         {
-            Play.Do(i == 0 ? Die : new[] { "click GameCompleteView.OnPlayEvent", "wait 3" }.Concat(Die).ToArray());
+            Play.Do("click GameCompleteView.OnPlayEvent", "wait 3");
+            Play.Die();
         }
         Assert.Contains("TileComponentBig", Play.Show());
         CharacterConfig offered = ((CharactersObjectUI)GameScene.Active(typeof(CharactersObjectUI))[0]).CurrentCharacterConfig;
         string name = offered.name;
         Play.Do("click CharactersObjectUI.OnClick", "wait 3");
         Assert.Contains("character=" + offered.id + " " + name, Play.Show());
-        Play.Do(Die);
+        Play.Die();
         Assert.Contains("TileComponentCharSell: characterNameLabel=\"" + name + "\" priceCharacterLabel=\"$0.99\"", Play.Show());
         Assert.Contains("TileComponentAd: bonusPriceLabel=\"200\"", Play.Show());
         return name;
@@ -136,14 +135,7 @@ public class CharacterTests
         Assert.True(TryCharacterController.Instance.isTryingCharacter());
 
         BillingService.PaysForTests = true;
-        try
-        {
-            Play.Do("click TileComponentCharSell.OnPurchaseCharacter", "wait 3");
-        }
-        finally
-        {
-            BillingService.PaysForTests = false;
-        }
+        Play.Do("click TileComponentCharSell.OnPurchaseCharacter", "wait 3");
         Assert.Contains("CharactersSelectorView: characterNameLabel=\"" + name + "\"", Play.Show());
         Assert.Equal(crystals + 200, CoinsController.Instance.countOfCoinsReal);
         Play.Start(fresh: false);

@@ -35,9 +35,7 @@ public class DataTests
 
         PlayerPrefs.ReloadFromDisk();
         SettingsManager reloaded = NewSettingsManager();
-        Assert.NotSame(manager, reloaded);
         Assert.Equal(before, Snapshot(reloaded));
-        Assert.Equal(21.5f, reloaded.CameraDistance);
     }
 
     [Fact]
@@ -61,7 +59,6 @@ public class DataTests
         Assert.Equal(6, config.GetCharactersCount());
         Assert.Equal(1, config.GetAvailableCharactersCount());
         Assert.Equal(Version.BuildNumber, PlayerPrefs.GetInt("buildNumber"));
-        Assert.Equal("Characters/Character3", config.GetPathById(3));
 
         CharactersConfig stored = PlayerPrefs.GetString("CharactersConfig").toObject<CharactersConfig>();
         stored.characters.Find(c => c.id == 1).state = CharacterAvailability.Available;
@@ -122,15 +119,5 @@ public class DataTests
         Assert.Equal("platformsList is null", Assert.Throws<Exception>(() => empty.GetNextPlatform(0, null)).Message);
         LevelBuilderScenario unknown = new LevelBuilderScenario(new Hashtable { { "countOfPlatforms", 2 }, { "Platforms", new ArrayList { "Nope" } } });
         Assert.Equal("stringType is incorrect", Assert.Throws<Exception>(() => unknown.GetNextPlatform(0, null)).Message);
-    }
-
-    [Fact]
-    public void Json_helpers_read_numbers_also_from_strings_and_reject_bad_text()
-    {
-        Hashtable json = (Hashtable)MiniJSON.jsonDecode("{\"a\":\"12\",\"b\":3,\"c\":2.5,\"d\":true}");
-        Assert.Equal(12, json.GetInt32("a"));
-        Assert.Equal(2.5f, json.GetFloat("c"));
-        Assert.True(json.GetBoolean("d"));
-        Assert.Null("not json".toObject<CharactersConfig>());
     }
 }

@@ -16,6 +16,14 @@ public static class Fresh
         UnityEngine.Random.InitState(0);
         RewardedAdService.Available = true;
         BillingService.PaysForTests = false;
+        BillingService.Owned.Clear();
+        BillingService.PurchaseRequests.Clear();
+        RewardedAdService.Shown.Clear();
+        StoreReviewService.Pages.Clear();
+        NativeShareService.Requests.Clear();
+        LeaderboardService.Opened.Clear();
+        LeaderboardService.Scores.Clear();
+        GameAnalyticsSDK.GameAnalytics.Events.Clear();
         foreach (Type type in new[] { typeof(CharactersConfig), typeof(CharacterSkinsConfig), typeof(InfoSettings), typeof(AchievementsManager) })
         {
             type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

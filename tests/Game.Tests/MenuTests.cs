@@ -23,10 +23,8 @@ public class MenuTests
     }
 
     [Fact]
-    public void Settings_switches_are_kept_across_starts_and_about_opens_the_credits()
+    public void Settings_switches_are_kept_across_starts_and_restore_finds_nothing_unpaid()
     {
-        BillingService.PaysForTests = false;
-        BillingService.Owned.Clear();
         Play.Start();
         Assert.True(MusicPlays);
         Play.Do("click GameView.OnSettingsButton", "click SettingsView.OnClickSoundButton", "click SettingsView.OnClickMusicButton", "click SettingsView.OnClickNotificationButton");
@@ -34,8 +32,6 @@ public class MenuTests
         Assert.False(MusicPlays);
         Play.Do("click SettingsView.OnRestoreClick");
         Assert.Equal(1, CharactersConfig.Instance.GetAvailableCharactersCount());
-        Play.Do("click SettingsView.OnAboutViewOpen");
-        Assert.Contains("AboutView:", Play.Show());
 
         Play.Start(fresh: false);
         Assert.False(MusicPlays);

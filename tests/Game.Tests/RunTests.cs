@@ -27,47 +27,6 @@ public class RunTests : IDisposable
 
     private static PlayerController Player => PlayerController.Instance;
 
-    private static Platform After(Platform platform) => LevelBuilder.Instance.activePlatforms.Find(platform).Next.Value;
-
-    private static string Swipe(Platform target) => target.platformDirection == Enums.PlatformDirection.Left ? "swipe left" : "swipe right";
-
-    private static string Wrong(Platform target) => target.platformDirection == Enums.PlatformDirection.Left ? "swipe right" : "swipe left";
-
-    private static bool Deadly(Platform p) => p is EmptyPlatform || p.platformType == Enums.PlatformType.MORTAL;
-
-    // One platform up by the rules: crouch under an attacker, a double jump over an empty or mortal platform.
-    private static void Climb()
-    {
-        Platform next = Player.GetNextPlatform();
-        if (Player.currentPlatform is TimedPlatform timed && timed.isPartOfAttacker && !timed.isAttackerClose)
-        {
-            Play.Do("swipe down", "wait 0.5");
-        }
-        if (Deadly(next))
-        {
-            Play.Do(Swipe(next), Swipe(After(next)), "wait 0.4");
-        }
-        else
-        {
-            Play.Do(Swipe(next), "wait 0.4");
-        }
-    }
-
-    // Climbs by the rules until the character stands where `until` holds; false if that never came.
-    private static bool ClimbTo(Func<Platform, bool> until, int steps = 80)
-    {
-        for (int i = 0; i < steps && !until(Player.currentPlatform); i++)
-        {
-            Platform next = Player.GetNextPlatform();
-            if (Player.isPlayerEat || Player.isFalling || (Deadly(next) && Deadly(After(next))))
-            {
-                return false;
-            }
-            Climb();
-        }
-        return until(Player.currentPlatform);
-    }
-
     // a platform the character leaves without an attacker catching it
     private static bool Plain(Platform p) => !(p is TimedPlatform t && t.isPartOfAttacker);
 
@@ -82,14 +41,13 @@ public class RunTests : IDisposable
         Assert.True(tower.Count > 20);
         Assert.Same(tower.First.Value, Player.currentPlatform);
         Assert.Equal(tower.First.Value.destinationTransform.position, Player.transform.position);
-        Assert.Contains("player: platform 0 (DefaultPlatform", Play.Show());
         float cameraY = CameraController.Instance.transform.position.y;
-        Assert.True(ClimbTo(p => Player.GetCountPlatformUnderPlayer() >= 4));
+        Assert.True(Play.ClimbTo(p => Player.GetCountPlatformUnderPlayer() >= 4));
         Assert.True(CameraController.Instance.transform.position.y > cameraY + 4f);
     }
 
     [Fact]
-    public void Jumps_score_each_platform_keep_the_best_with_its_marker_and_the_tower_is_recycled()
+    public void Jumps_score_each_platform_the_tower_is_recycled_and_a_restart_keeps_the_best_with_its_marker_and_the_crystals()
     {
         Play.Do("tap", "wait 0.4");
         Assert.Contains("score=1 best=1", Play.Show());
@@ -98,31 +56,25 @@ public class RunTests : IDisposable
         Assert.Equal(1, Player.GetCountPlatformUnderPlayer());
 
         Platform first = LevelBuilder.Instance.activePlatforms.First.Value;
-        Assert.True(ClimbTo(p => ScoreManager.score >= 36, 60));
+        Assert.True(Play.ClimbTo(p => ScoreManager.score >= 36, 60));
         Assert.NotSame(first, LevelBuilder.Instance.activePlatforms.First.Value);
         Assert.True(Player.GetCountPlatformOverPlayer() > 5);
         int best = ScoreManager.score;
+        int crystals = CoinsController.Instance.countOfCoins;
+        Assert.True(crystals > 0);
 
         Play.Start(fresh: false);
-        Assert.Contains("score=0 best=" + best, Play.Show());
+        Assert.StartsWith("GameView: scoreValueText=\"0\" bestScoreValueText=\"" + best + "\"", Play.Show());
+        Assert.Contains("crystalValueText=\"" + crystals + "\"", Play.Show());
         Platform marked = LevelBuilder.Instance.activePlatforms.Single(p => p.GetComponentInChildren<BestScoreObject>() != null);
         Assert.Equal(best, LevelBuilder.Instance.activePlatforms.TakeWhile(p => p != marked).Count());
     }
 
     [Fact]
-    public void Crystals_are_collected_on_landing_and_kept()
-    {
-        Assert.True(ClimbTo(p => CoinsController.Instance.countOfCoins > 0));
-        int crystals = CoinsController.Instance.countOfCoins;
-        Play.Start(fresh: false);
-        Assert.Contains("crystals=" + crystals, Play.Show());
-    }
-
-    [Fact]
     public void A_timed_platform_eats_after_its_delay_but_not_before()
     {
-        Assert.True(ClimbTo(p => Plain(p) && IsPlainTimed(After(p))));
-        Play.Do(Swipe(Player.GetNextPlatform()), "wait 0.5");
+        Assert.True(Play.ClimbTo(p => Plain(p) && IsPlainTimed(Play.After(p))));
+        Play.Do(Play.Swipe(Player.GetNextPlatform()), "wait 0.5");
         Assert.Empty(this.deaths);
         Play.Do("wait 2");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
@@ -132,8 +84,8 @@ public class RunTests : IDisposable
     [Fact]
     public void An_empty_platform_drops_the_character()
     {
-        Assert.True(ClimbTo(p => Plain(p) && After(p) is EmptyPlatform));
-        Play.Do(Swipe(Player.GetNextPlatform()), "wait 1");
+        Assert.True(Play.ClimbTo(p => Plain(p) && Play.After(p) is EmptyPlatform));
+        Play.Do(Play.Swipe(Player.GetNextPlatform()), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.FALL }, this.deaths);
         Assert.Contains("falling=True", Play.Show());
     }
@@ -141,8 +93,8 @@ public class RunTests : IDisposable
     [Fact]
     public void A_mortal_platform_eats()
     {
-        Assert.True(ClimbTo(p => Plain(p) && After(p).platformType == Enums.PlatformType.MORTAL, 120));
-        Play.Do(Swipe(Player.GetNextPlatform()), "wait 1");
+        Assert.True(Play.ClimbTo(p => Plain(p) && Play.After(p).platformType == Enums.PlatformType.MORTAL, 120));
+        Play.Do(Play.Swipe(Player.GetNextPlatform()), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
     }
 
@@ -151,8 +103,8 @@ public class RunTests : IDisposable
     [InlineData("old way")]
     public void Off_a_switchers_open_end_the_character_falls(string move)
     {
-        Assert.True(ClimbTo(IsSwitcherStart));
-        Play.Do(move == "tap" ? "tap" : Wrong(Player.GetNextPlatform()), "wait 1");
+        Assert.True(Play.ClimbTo(IsSwitcherStart));
+        Play.Do(move == "tap" ? "tap" : Play.Swipe(Player.GetNextPlatform(), false), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.FALL }, this.deaths);
         Assert.Contains("falling=True", Play.Show());
     }
@@ -161,7 +113,7 @@ public class RunTests : IDisposable
     public void A_swipe_the_wrong_way_jumps_back_onto_the_previous_platform_which_eats()
     {
         Play.Do("tap", "wait 0.4");
-        Play.Do(Wrong(Player.GetNextPlatform()), "wait 1");
+        Play.Do(Play.Swipe(Player.GetNextPlatform(), false), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
         Assert.Contains("player: platform 0 (DefaultPlatform Right, next TimedPlatform Right) jumping=False falling=False eaten=True", Play.Show());
     }
@@ -170,14 +122,14 @@ public class RunTests : IDisposable
     public void A_top_attacker_bites_unless_the_character_crouched()
     {
         Func<Platform, bool> underAttacker = p => p is TimedPlatform t && t.isPartOfAttacker && !(p is AttackerPlatform);
-        Assert.True(ClimbTo(underAttacker));
+        Assert.True(Play.ClimbTo(underAttacker));
         Play.Do("swipe down", "wait 0.6");
         Assert.True(((TimedPlatform)Player.currentPlatform).isAttackerClose);
-        Climb();
+        Play.Climb();
         Assert.Empty(this.deaths);
 
         Play.Start();
-        Assert.True(ClimbTo(underAttacker));
+        Assert.True(Play.ClimbTo(underAttacker));
         Play.Do("wait 2");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
         Assert.True(((TimedPlatform)Player.currentPlatform).attackerPlatformPart.GetComponent<Animator>().GetBool("attackerEat"));
@@ -205,11 +157,11 @@ public class RunTests : IDisposable
                 steps = hint != null && hint == last ? steps + 1 : 0;
                 Assert.True(steps < 2, "hint kept after its move: " + hint?.HintType);
                 last = hint;
-                if (Deadly(Player.GetNextPlatform()) && Deadly(After(Player.GetNextPlatform())))
+                if (Play.Deadly(Player.GetNextPlatform()) && Play.Deadly(Play.After(Player.GetNextPlatform())))
                 {
                     break;
                 }
-                Climb();
+                Play.Climb();
             }
             Play.Start(fresh: false);
         }

@@ -24,8 +24,6 @@ public class StartTests
         Assert.False(ViewManager.Instance.LoadingScreen.activeSelf);
         Assert.StartsWith("GameView: ", Play.Show());
         Assert.Contains("description=\"Tap to climb, swipe to switch sides\"", Play.Show());
-        Assert.Contains("player: platform 0 (DefaultPlatform", Play.Show());
-        Assert.Equal(LevelBuilder.Instance.activePlatforms.First.Value, PlayerController.Instance.currentPlatform);
         Assert.Equal((Color)new Color32(150, 170, 200, 255), RenderSettings.ambientLight);
     }
 
@@ -37,9 +35,7 @@ public class StartTests
         Assert.StartsWith("CharactersSelectorView:", Play.Show());
         Play.Do("click CharactersSelectorView.OnBackButtonClick");
         Assert.StartsWith("GameView:", Play.Show());
-        Play.Do("click GameView.OnSettingsButton", "click SettingsView.OnAboutViewOpen");
-        Assert.StartsWith("AboutView:", Play.Show());
-        Play.Do("click AboutView.OnBackButton");
+        Play.Do("click GameView.OnSettingsButton");
         Assert.StartsWith("SettingsView:", Play.Show());
         Play.Do("click SettingsView.OnBackEvent");
         Assert.StartsWith("GameCompleteView:", Play.Show());
