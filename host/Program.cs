@@ -26,7 +26,11 @@ public static class Program
             {
                 break;
             }
-            Console.WriteLine(Execute(line));
+            string output = Execute(line);
+            if (output.Length > 0)
+            {
+                Console.WriteLine(output);
+            }
             if (Application.QuitRequested)
             {
                 break;
