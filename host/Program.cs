@@ -50,16 +50,16 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                UICamera.Tap(GameScene.TouchArea);
+                UICamera.Tap(GameScene.TouchTarget);
                 break;
             case "press":
             case "release":
-                UICamera.Press(GameScene.TouchArea, words[0] == "press");
+                UICamera.Press(GameScene.TouchTarget, words[0] == "press");
                 break;
             case "swipe" when words.Length == 2 && Swipes.Contains(words[1]):
                 Vector2 delta = words[1] == "left" ? new Vector2(-200, 0) : words[1] == "right" ? new Vector2(200, 0)
                     : words[1] == "up" ? new Vector2(0, 200) : new Vector2(0, -200);
-                UICamera.Swipe(GameScene.TouchArea, delta);
+                UICamera.Swipe(GameScene.TouchTarget, delta);
                 break;
             case "key" when words.Length == 2 && words[1] == "escape":
                 Input.PressKey(KeyCode.Escape);
@@ -98,6 +98,12 @@ public static class Program
         if (method == null)
         {
             return "no public handler " + target;
+        }
+        // NGUI sends no touch to a button whose collider is off
+        Collider button = objects[number - 1].GetComponent<Collider>();
+        if (button != null && !button.enabled)
+        {
+            return "the button of " + target + " is off";
         }
         method.Invoke(objects[number - 1], null);
         EngineLoop.Run(0.1f);

@@ -40,6 +40,11 @@ public class CharactersSelectorView : BaseView
 	{
 		base.OnEnable();
 		labelCoins.text = CoinsController.Instance.countOfCoins.ToString();
+		// the carousel opens afresh: the item brought to the centre enters the "Z" trigger again and is selected
+		for (int i = 0; i < characterSelectors.Count; i++)
+		{
+			characterSelectors[i].ImmidiateDeselect();
+		}
 		CenterOn(GetSelectorIndex(CharacterController.Instance.CurrentCharacter));
 	}
 
@@ -95,16 +100,6 @@ public class CharactersSelectorView : BaseView
 		selectButton.SetActive(false);
 	}
 
-	public void OnNextCharacter()
-	{
-		CenterOn(characterSelectors.IndexOf(centeredSelector) + 1);
-	}
-
-	public void OnPreviousCharacter()
-	{
-		CenterOn(characterSelectors.IndexOf(centeredSelector) - 1);
-	}
-
 	public void OnSelectCharacter()
 	{
 		if (selectedConfig == null || selectedConfig.state != CharacterAvailability.Available)
@@ -136,22 +131,11 @@ public class CharactersSelectorView : BaseView
 	}
 
 	/// <summary>
-	/// Scrolls the carousel so that the item is in the middle, and shows its name and state.
+	/// Scrolls the carousel so that the item is in the middle, where the "Z" trigger selects it (CharacterSelector.Select).
 	/// </summary>
 	private void CenterOn(int index)
 	{
 		index = Mathf.Clamp(index, 0, characterSelectors.Count - 1);
-		CharacterSelector characterSelector = characterSelectors[index];
-		if (centeredSelector != null && centeredSelector != characterSelector)
-		{
-			centeredSelector.ImmidiateDeselect();
-		}
-
-		Vector3 gridPosition = charactersGrid.transform.localPosition;
-		gridPosition.x = -characterSelector.transform.localPosition.x;
-		charactersGrid.transform.localPosition = gridPosition;
-
-		OnCharacterCentered(characterSelector.gameObject);
-		UpdateInfo(characterSelector.GetConfig());
+		charactersGrid.GetComponent<UICenterOnChild>().CenterOn(characterSelectors[index].transform);
 	}
 }

@@ -171,6 +171,7 @@ public class GameView : BaseView
 
     public void OnSettingsButton()
     {
+        extendMenuItem.ForceHideAllButton();
         ViewManager.Instance.ShowSettingsView();
     }
 

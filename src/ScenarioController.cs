@@ -43,6 +43,12 @@ public class ScenarioController
             ? currentScenario.levelScenarioObjects.GetNextPlatform(scenarioPlatformCounter++, currentScenarioId)
             : new ScenarioComponent(PlatformManager.Instance.GetNextPlatform());
 
+        // the character starts on the level's first platform: a crystal there would be caught without a move
+        if (platformCounter == 0 && component.CoinsType != Enums.CoinsType.none)
+        {
+            component = new ScenarioComponent(component.PlatformType, Enums.CoinsType.none, component.WakeUpProbability, component.TimedPlatformDelay);
+        }
+
         // a switcher lays two platforms, so two points of score
         platformCounter += component.PlatformType == Enums.PlatformType.Switcher ? 2 : 1;
         return component;

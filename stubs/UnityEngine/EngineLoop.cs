@@ -37,8 +37,10 @@ namespace UnityEngine
 
         // One frame in Unity's order: Start, fixed steps (FixedUpdate, triggers, WaitForFixedUpdate), Update,
         // Invoke and coroutines, LateUpdate, WaitForEndOfFrame, then the objects destroyed during the frame.
+        // The host's input comes between frames where Unity delivers it in Update: what it destroyed goes first.
         public static void Frame()
         {
+            DestroyPending();
             Time.frameCount++;
             Input.NewFrame();
             Time.unscaledDeltaTime = FrameStep;
@@ -68,6 +70,11 @@ namespace UnityEngine
             ResumeCoroutines(IsReadyAfterUpdate);
             Broadcast("LateUpdate");
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
+            DestroyPending();
+        }
+
+        private static void DestroyPending()
+        {
             while (pendingDestroy.Count > 0)
             {
                 Object o = pendingDestroy[0];

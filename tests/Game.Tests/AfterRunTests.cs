@@ -47,14 +47,16 @@ public class AfterRunTests
         CoinsController.Instance.WinCoins(300);
         Play.Do("wait 2");
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
-        int crystals = CoinsController.Instance.countOfCoins;
+        int crystals;
         foreach (int price in new[] { 35, 70 })
         {
+            crystals = CoinsController.Instance.countOfCoins;
             Assert.Contains("priceLabel=\"" + price + "\"", Play.Die());
             Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
-            Assert.Equal(crystals -= price, CoinsController.Instance.countOfCoins);
+            Assert.Equal(crystals - price, CoinsController.Instance.countOfCoins);
             Climb(ScoreManager.score + 1);
         }
+        crystals = CoinsController.Instance.countOfCoins;
         string third = Play.Die();
         Assert.Contains("SaveMeView:", third);
         Assert.DoesNotContain("priceLabel", third);
@@ -82,6 +84,7 @@ public class AfterRunTests
         RewardedAdService.Available = false;
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
+        CoinsController.Instance.ClearCoins();
         show = Play.Die();
         Assert.DoesNotContain("SaveMeView", show);
         Assert.Contains("GameCompleteView:", show);
@@ -128,8 +131,10 @@ public class AfterRunTests
         Play.Die();
         Assert.Equal(new[] { "Get your free gift!", "Watch a video" }, TilesTopDown());
         Assert.Single(StoreReviewService.Pages);
-        Play.Do("click GameCompleteView.OnPlayEvent", "wait 2", "tap", "wait 1");
-        Assert.Contains("GameView: scoreValueText=\"1\"", Play.Show());
+        Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
+        Play.Climb();
+        Assert.Contains("GameView: scoreValueText=\"" + ScoreManager.score + "\"", Play.Show());
+        Assert.True(ScoreManager.score > 0);
     }
 
     [Fact]
@@ -148,6 +153,11 @@ public class AfterRunTests
         Play.Do("wait 6");
         Assert.Equal(crystals + 3 + gift, CoinsController.Instance.countOfCoins);
         Assert.Contains("mainLabel=\"Free gift in ", Play.Show());
+        // the waiting tile's button is off: no touch reaches it
+        Assert.Equal("the button of TileComponent.OnClickEvent is off", Play.Do("click TileComponent.OnClickEvent"));
+        Play.Do("wait 1");
+        Assert.DoesNotContain("GiftView", Play.Show());
+        Assert.Equal(crystals + 3 + gift, CoinsController.Instance.countOfCoins);
 
         int next = PlayerPrefs.GetInt("GiftNextTime");
         Play.Start(fresh: false);

@@ -42,7 +42,7 @@ public class CharacterTests
     }
 
     [Fact]
-    public void The_carousel_lists_every_character_and_the_chosen_one_plays_with_its_skins_after_a_restart()
+    public void The_carousel_turns_by_swipes_through_every_character_and_the_chosen_one_plays_with_its_skins_after_a_restart()
     {
         Play.Start();
         // Diver unlocked as a won box does it; its only skin is 2, lit by the night theme.
@@ -50,13 +50,13 @@ public class CharacterTests
         CharactersConfig.Instance.SaveCharactersInList();
         Play.Start(fresh: false);
         Play.Do("click GameView.OnSelectCharacterButton", "wait 1");
-        var items = Enumerable.Range(0, 6).Select(i => { string line = Selector(); Play.Do("click CharactersSelectorView.OnNextCharacter"); return line; }).ToList();
+        var items = Enumerable.Range(0, 6).Select(i => { string line = Selector(); Play.Do("swipe left"); return line; }).ToList();
         Assert.Equal(new[] { "Climber", "Eskimo Locked", "Merlin Locked", "Clown Locked", "Diver", "Dryad Locked" },
             items.Select(l => l.Split('"')[1] + (l.Contains("characterStateLabel=\"Locked\"") ? " Locked" : "")));
 
         Play.Do("click CharactersSelectorView.OnSelectCharacter");
         Assert.Contains("characterNameLabel=\"Dryad\"", Selector());
-        Play.Do("click CharactersSelectorView.OnPreviousCharacter", "click CharactersSelectorView.OnSelectCharacter", "wait 2");
+        Play.Do("swipe right", "click CharactersSelectorView.OnSelectCharacter", "wait 2");
         Assert.StartsWith("GameView:", Play.Show());
         Assert.Equal(4, CharacterController.Instance.CurrentCharacter);
 
@@ -65,6 +65,7 @@ public class CharacterTests
         Assert.StartsWith("Character4", PlayerController.Instance.GetComponentInChildren<CharacterParticlesSystem>().name);
         Assert.Equal(2, SkinsController.Instance.GetCurrentSkinId());
         Assert.Equal((Color)new Color32(40, 50, 90, 255), RenderSettings.ambientLight);
+        Assert.Contains("theme=night", Play.Show());
     }
 
     [Fact]
@@ -161,11 +162,14 @@ public class CharacterTests
         Assert.Equal((Color)new Color32(128, 128, 128, 255), RenderSettings.ambientLight);
         Play.Do("click UnpackCharacterView.OnClickBackButton", "click GameCompleteView.OnPlayEvent", "wait 3");
         Assert.Equal(0, SkinsController.Instance.GetCurrentSkinId());
+        Assert.Contains("theme=day", Play.Show());
         Assert.Equal((Color)new Color32(150, 170, 200, 255), RenderSettings.ambientLight);
-        Light sun = EngineLoop.SceneObjects.First(g => g.name == "directionalLight").GetComponent<Light>();
+        Light sun = EngineLoop.SceneObjects.First(g => g.name == "Sun").GetComponent<Light>();
         Assert.Equal((Color)new Color32(255, 244, 214, 255), sun.color);
-        Color32 sky = EngineLoop.SceneObjects.First(g => g.name == "skyMeshFilter").GetComponent<MeshFilter>().mesh.colors32[0];
-        Assert.Equal(new Color32(120, 190, 255, 255), sky);
-        Assert.False(Active("startObjects"));
+        GameObject sky = EngineLoop.SceneObjects.First(g => g.name == "Sky");
+        Assert.Equal(new Color32(120, 190, 255, 255), sky.GetComponent<MeshFilter>().mesh.colors32[0]);
+        Assert.NotNull(sky.GetComponent<MeshRenderer>());
+        Assert.NotNull(sky.GetComponentInParent<Camera>());
+        Assert.False(Active("Stars"));
     }
 }

@@ -170,4 +170,33 @@ public class RunTests : IDisposable
         Assert.Equal(settings.hintDoubleTapMax, shown.GetValueOrDefault(Enums.HintType.doubleTap));
         Assert.InRange(shown.GetValueOrDefault(Enums.HintType.topAttacker), 1, settings.hintTopAttackerMax);
     }
+
+    [Fact]
+    public void A_crystal_is_caught_only_on_the_platform_landed_on_and_is_worth_its_kind()
+    {
+        // opening the game view again starts a new level with no move made
+        Play.Do("click GameView.OnSelectCharacterButton", "key escape", "click GameView.OnSelectCharacterButton", "key escape");
+        Assert.Contains("crystals=0", Play.Show());
+
+        var worth = new Dictionary<Enums.CoinsType, int> { { Enums.CoinsType.typeone, 10 }, { Enums.CoinsType.typetwo, 25 } };
+        var caught = new HashSet<Enums.CoinsType>();
+        for (int i = 0; i < 150 && caught.Count < 2 && !Player.isPlayerEat && !Player.isFalling; i++)
+        {
+            Platform next = Player.GetNextPlatform();
+            if (Play.Deadly(next) && Play.Deadly(Play.After(next)))
+            {
+                break;
+            }
+            Platform target = Play.Deadly(next) ? Play.After(next) : next;
+            Enums.CoinsType kind = target.GetComponentInChildren<Coins>() != null ? target.coinsType : Enums.CoinsType.none;
+            int crystals = CoinsController.Instance.countOfCoins;
+            Play.Climb();
+            Assert.Equal(crystals + worth.GetValueOrDefault(kind), CoinsController.Instance.countOfCoins);
+            if (kind != Enums.CoinsType.none)
+            {
+                caught.Add(kind);
+            }
+        }
+        Assert.Equal(2, caught.Count);
+    }
 }
