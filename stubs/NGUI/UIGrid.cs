@@ -3,11 +3,9 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
-	// Places the active children in cells, row by row, in child order.
+	// Places the active children in one row of cells, in child order.
 	public void Reposition()
 	{
 		int index = 0;
@@ -15,10 +13,8 @@ public class UIGrid : MonoBehaviour
 		{
 			Transform child = transform.GetChild(i);
 			if (!child.gameObject.activeSelf) continue;
-			int line = maxPerLine > 0 ? index / maxPerLine : 0;
-			int cell = maxPerLine > 0 ? index % maxPerLine : index;
 			float z = child.localPosition.z;
-			child.localPosition = new Vector3(cellWidth * cell, -cellHeight * line, z);
+			child.localPosition = new Vector3(cellWidth * index, 0f, z);
 			index++;
 		}
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);

@@ -7,7 +7,6 @@ public class UITable : MonoBehaviour
 	public delegate void OnReposition();
 
 	public int columns = 0;
-	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
 
 	// Lays the active children out by their widget sizes: columns left to right, rows top down.
@@ -38,12 +37,12 @@ public class UITable : MonoBehaviour
 				int i = row * cols + col;
 				Vector3 pos = items[i].localPosition;
 				bool empty = bounds[i].size == Vector3.zero;
-				pos.x = x + padding.x - (empty ? 0f : bounds[i].min.x - pos.x);
-				pos.y = y - padding.y - (empty ? 0f : bounds[i].max.y - pos.y);
+				pos.x = x - (empty ? 0f : bounds[i].min.x - pos.x);
+				pos.y = y - (empty ? 0f : bounds[i].max.y - pos.y);
 				items[i].localPosition = pos;
-				x += colWidth[col] + padding.x * 2f;
+				x += colWidth[col];
 			}
-			y -= rowHeight[row] + padding.y * 2f;
+			y -= rowHeight[row];
 		}
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
 		if (panel != null) panel.SetDirty();

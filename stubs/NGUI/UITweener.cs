@@ -1,21 +1,19 @@
 // Stand-in for NGUI's UITweener (headless, for this game's scripts).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
 
 	public Method method = Method.Linear;
-	public Style style = Style.Once;
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	private float mFactor;
-	private float mDirection = 1f;
 	private bool mStarted;
 	private float mDelayLeft;
 
@@ -38,19 +36,9 @@ public abstract class UITweener : MonoBehaviour
 			mDelayLeft = 0f;
 		}
 
-		mFactor += duration > 0f ? mDirection * dt / duration : mDirection;
+		mFactor += duration > 0f ? dt / duration : 1f;
 
-		if (style == Style.Loop && (mFactor > 1f || mFactor < 0f))
-		{
-			mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-			mDirection = -mDirection;
-		}
-
-		if (style == Style.Once && (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f))
+		if (mFactor >= 1f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
@@ -89,21 +77,26 @@ public abstract class UITweener : MonoBehaviour
 	public void ResetToBeginning()
 	{
 		mStarted = false;
-		mFactor = mDirection < 0f ? 1f : 0f;
+		mFactor = 0f;
 		Sample(mFactor, false);
 	}
 
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+	// Starts the tween of that type on go toward the ends that setEnds gives it; with no duration it is at its end at once.
+	protected static T Begin<T>(GameObject go, float duration, Action<T> setEnds) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
 		comp.mStarted = false;
 		comp.mFactor = 0f;
-		comp.mDirection = 1f;
 		comp.duration = duration;
-		comp.style = Style.Once;
 		comp.onFinished.Clear();
 		comp.enabled = true;
+		setEnds(comp);
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
 		return comp;
 	}
 
