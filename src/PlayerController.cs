@@ -116,22 +116,12 @@ public class PlayerController : Singleton<PlayerController>
     // the level is laid: the character stands on its first platform
     public void StartGame()
     {
-        StopAllCoroutines();
-        isJumping = false;
-        isFalling = false;
-        isCrouch = false;
-        isSit = false;
-        isPlayerEat = false;
-        isPlayerJumpPrevious = false;
+        StopMoves();
         canDoubleJump = false;
         screenShotDoing = false;
-        jumpTarget = null;
-        jumpSpeed = 1f;
-        transform.localScale = Vector3.one;
         currentPlatform = LevelBuilder.Instance.activePlatforms.First.Value;
         currentPlatform.ResetScore();
-        transform.position = currentPlatform.destinationTransform.position;
-        animator.SetBool("dead", false);
+        ResetEatState();
         onCurrentPlatformChange(currentPlatform);
         onStartGame();
     }
@@ -316,23 +306,17 @@ public class PlayerController : Singleton<PlayerController>
     // the save-me brings the character back on the platform where it died
     public void SaveMeAction()
     {
-        StopAllCoroutines();
-        moveCoroutine = null;
+        StopMoves();
         while (currentPlatform is EmptyPlatform && GetPreviousPlatform(currentPlatform) != null)
         {
             currentPlatform = GetPreviousPlatform(currentPlatform);
         }
-        isJumping = false;
-        isCrouch = false;
-        isSit = false;
-        jumpTarget = null;
-        jumpSpeed = 1f;
         transform.position = currentPlatform.destinationTransform.position;
         currentPlatform.ExecuteSaveMe();
         LevelController.Instance.ContinueGame();
     }
 
-    // called by the platform once the save-me has played: the character can play again
+    // the character can play again: at the start of a game, and (called by the platform) once the save-me has played
     public void ResetEatState()
     {
         isPlayerEat = false;
@@ -399,15 +383,9 @@ public class PlayerController : Singleton<PlayerController>
     // stops whatever the character does and puts it back on its platform
     public void ForceStop()
     {
-        StopAllCoroutines();
-        moveCoroutine = null;
-        isJumping = false;
-        isCrouch = false;
-        isSit = false;
+        StopMoves();
         isPlayerJumpPrevious = false;
         canDoubleJump = false;
-        jumpTarget = null;
-        jumpSpeed = 1f;
         if (currentPlatform != null)
         {
             transform.position = currentPlatform.destinationTransform.position;
@@ -424,6 +402,18 @@ public class PlayerController : Singleton<PlayerController>
         jumpEndPosition = position;
         jumpSpeed = 1f;
         moveCoroutine = StartCoroutine(JumpCorout(position, target));
+    }
+
+    // every coroutine stopped: no jump, crouch or sitting goes on
+    private void StopMoves()
+    {
+        StopAllCoroutines();
+        moveCoroutine = null;
+        isJumping = false;
+        isCrouch = false;
+        isSit = false;
+        jumpTarget = null;
+        jumpSpeed = 1f;
     }
 
     private void StopMoveCoroutine()
