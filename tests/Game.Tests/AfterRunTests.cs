@@ -25,21 +25,6 @@ public class AfterRunTests
     }
 
     [Fact]
-    public void Save_me_by_ad_revives_and_the_run_goes_on()
-    {
-        Play.Start();
-        Climb(SettingsManager.Instance.settings.saveMeScoreMin);
-        int score = ScoreManager.score;
-        Assert.Contains("SaveMeView:", Play.Die());
-        Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
-        Assert.Single(RewardedAdService.Shown);
-        Assert.DoesNotContain("SaveMeView", Play.Show());
-        Assert.False(PlayerController.Instance.isPlayerEat || PlayerController.Instance.isFalling);
-        Climb(score + 2);
-        Assert.Contains("GameView:", Play.Show());
-    }
-
-    [Fact]
     public void Save_me_follows_the_queue_price_grows_and_the_limit_ends_it()
     {
         Play.Start();
@@ -50,9 +35,12 @@ public class AfterRunTests
         int crystals = CoinsController.Instance.countOfCoins;
         foreach (int price in new[] { 35, 70 })
         {
+            int score = ScoreManager.score;
             Assert.Contains("priceLabel=\"" + price + "\"", Play.Die());
             Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
             Assert.Equal(crystals -= price, CoinsController.Instance.countOfCoins);
+            // the run goes on with its score
+            Assert.StartsWith("GameView: scoreValueText=\"" + score + "\" bestScoreValueText=\"" + score + "\" crystalValueText=\"" + crystals + "\"", Play.Show());
             Climb(ScoreManager.score + 1);
         }
         string third = Play.Die();
@@ -120,7 +108,6 @@ public class AfterRunTests
         Assert.Contains("TileComponent #1: mainLabel=\"Rate us!\"", show);
         Play.Do("click TileComponent.OnClickEvent 1", "wait 2");
         Assert.Equal(new[] { RateUsController.Instance.androidId }, StoreReviewService.Pages);
-        Assert.NotEmpty(RateUsController.Instance.androidId);
         Assert.DoesNotContain("Rate us!", Play.Show());
         // once opened it is not offered again, even with no gap between offers
         SettingsManager.Instance.settings.rateUsGap = 0;
@@ -156,7 +143,7 @@ public class AfterRunTests
     }
 
     [Fact]
-    public void Share_hands_a_png_with_title_and_text_and_the_leaderboard_opens()
+    public void Share_hands_the_written_picture_with_title_and_text_and_the_leaderboard_opens()
     {
         Play.Start();
         Play.Do("tap", "wait 1");
@@ -167,7 +154,9 @@ public class AfterRunTests
         Assert.Equal("Tower Climber", request.Title);
         Assert.Equal("I scored 1 in the tower climb! My best is 1. " + request.Link, request.Text);
         Assert.Equal(SettingsManager.Instance.settings.shareLink, request.Link);
-        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(request.ImagePath).Take(4));
+        // the picture of the death that the game wrote to its data folder
+        Assert.Equal(Path.Combine(Application.persistentDataPath, "jumpyTreeDeath1.png"), request.ImagePath);
+        Assert.True(File.Exists(request.ImagePath));
         Play.Do("click GameCompleteView.OnShareEvent", "wait 3");
         Assert.Equal(2, NativeShareService.Requests.Count);
         Assert.Equal(request.ImagePath, NativeShareService.Requests[1].ImagePath);

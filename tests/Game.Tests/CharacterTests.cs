@@ -102,10 +102,10 @@ public class CharacterTests
         Assert.Equal(1, Available());
     }
 
-    // Four runs make the try-character tile due; the first offered character is tried in the next run.
-    private static string TryCharacter()
+    // Four runs of a new player (or, fresh: false, after a restart on the kept state) make the try-character tile due; the first offered character is tried in the next run.
+    private static string TryCharacter(bool fresh = true)
     {
-        Play.Start();
+        Play.Start(fresh);
         Play.Die();
         for (int i = 1; i < 4; i++)
         {
@@ -118,7 +118,7 @@ public class CharacterTests
         Play.Do("click CharactersObjectUI.OnClick", "wait 3");
         Assert.Contains("character=" + offered.id + " " + name, Play.Show());
         Play.Die();
-        Assert.Contains("TileComponentCharSell: characterNameLabel=\"" + name + "\" priceCharacterLabel=\"$0.99\"", Play.Show());
+        Assert.Contains("TileComponentCharSell: characterNameLabel=\"" + name + "\" priceCharacterLabel=\"$" + BillingService.Price + "\"", Play.Show());
         Assert.Contains("TileComponentAd: bonusPriceLabel=\"200\"", Play.Show());
         return name;
     }
@@ -146,12 +146,17 @@ public class CharacterTests
     [Fact]
     public void An_unpaid_trial_ends_on_restart_with_the_character_locked_and_the_previous_one_back()
     {
-        string name = TryCharacter();
+        // Diver, not the default character, is chosen before the trial
+        Play.Start();
+        Character(4).state = CharacterAvailability.Available;
+        CharactersConfig.Instance.SaveCharactersInList();
+        CharacterController.Instance.CurrentCharacter = 4;
+        string name = TryCharacter(fresh: false);
         Play.Do("click TileComponentCharSell.OnPurchaseCharacter", "wait 1");
         Play.Start(fresh: false);
-        Assert.Contains("character=17 Climber", Play.Show());
+        Assert.Contains("character=4 Diver", Play.Show());
         Assert.Equal(CharacterAvailability.Locked, CharactersConfig.Instance.characters.Find(c => c.name == name).state);
-        Assert.Equal(1, Available());
+        Assert.Equal(2, Available());
     }
 
     [Fact]

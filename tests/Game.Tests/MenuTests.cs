@@ -97,7 +97,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void The_back_key_does_on_each_view_what_the_back_button_controller_says()
+    public void The_back_key_does_on_each_view_what_the_back_button_controller_says_and_the_settings_play_button_starts_a_run()
     {
         Fresh.Start();
         GameScene.Load();
@@ -119,6 +119,10 @@ public class MenuTests
         Play.Do("key escape");
         Assert.StartsWith("LoadingView:", Play.Show());
         Play.Do("key escape", "wait 2");
+        Assert.StartsWith("GameView:", Play.Show());
+        Play.Do("click GameView.OnSettingsButton", "key escape", "click GameCompleteView.OnSettingsEvent");
+        Assert.StartsWith("SettingsView:", Play.Show());
+        Play.Do("click SettingsView.OnPlayButton", "wait 2");
         Assert.StartsWith("GameView:", Play.Show());
 
         Play.Do("key escape");
@@ -151,17 +155,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void Game_events_reach_the_analytics_stand_in()
+    public void Game_events_reach_analytics_under_the_names_and_values_the_game_gives_them()
     {
         Play.Start();
-        Events.Events.Clear();
-        Play.Do("tap", "wait 6");
-        Assert.Contains("design wakeUpDead", Events.Events);
-        Assert.Contains("design freeGiftButtonShowAnaliticsEventTrigger", Events.Events);
-        Play.Do("click GameCompleteView.OnSettingsEvent", "click SettingsView.OnRestoreClick");
-        Assert.Contains("design restorePurchaseAnaliticsEventTrigger", Events.Events);
-        Play.Do("click SettingsView.OnPlayButton", "wait 2", "click GameView.OnSelectCharacterButton", "click CharactersSelectorView.OnSelectCharacter");
-        Assert.Contains("design selectCharacterAnaliticsEventTrigger", Events.Events);
+        Play.Die();
+        Play.Do("click TileComponent.OnClickEvent", "wait 1", "click GiftView.OnClickGiftForse", "wait 4");
+        Assert.Contains("design FreeGift:Open:01", Events.Events);
+        Assert.Contains("design Crystals:Earned = " + SettingsManager.Instance.settings.giftRewardFirstGameTiers, Events.Events);
     }
 
     [Fact]

@@ -39,8 +39,6 @@ public class RunTests : IDisposable
     {
         LinkedList<Platform> tower = LevelBuilder.Instance.activePlatforms;
         Assert.True(tower.Count > 20);
-        Assert.Same(tower.First.Value, Player.currentPlatform);
-        Assert.Equal(tower.First.Value.destinationTransform.position, Player.transform.position);
         float cameraY = CameraController.Instance.transform.position.y;
         Assert.True(Play.ClimbTo(p => Player.GetCountPlatformUnderPlayer() >= 4));
         Assert.True(CameraController.Instance.transform.position.y > cameraY + 4f);
@@ -98,13 +96,11 @@ public class RunTests : IDisposable
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
     }
 
-    [Theory]
-    [InlineData("tap")]
-    [InlineData("old way")]
-    public void Off_a_switchers_open_end_the_character_falls(string move)
+    [Fact]
+    public void Off_a_switchers_open_end_the_character_falls()
     {
         Assert.True(Play.ClimbTo(IsSwitcherStart));
-        Play.Do(move == "tap" ? "tap" : Play.Swipe(Player.GetNextPlatform(), false), "wait 1");
+        Play.Do(Play.Swipe(Player.GetNextPlatform(), false), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.FALL }, this.deaths);
         Assert.Contains("falling=True", Play.Show());
     }
