@@ -3,12 +3,7 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public delegate void OnCenterCallback(GameObject centeredObject);
-
-	public OnCenterCallback onCenter;
-
 	private UIScrollView mScrollView;
-	private GameObject mCenteredObject;
 
 	void OnEnable()
 	{
@@ -46,8 +41,6 @@ public class UICenterOnChild : MonoBehaviour
 		else if (mScrollView.movement == UIScrollView.Movement.Vertical) offset.x = 0f;
 		offset.z = 0f;
 		mScrollView.MoveRelative(-offset);
-		mCenteredObject = target.gameObject;
-		if (onCenter != null) onCenter(mCenteredObject);
 	}
 
 	// Where target sits from the panel's clip centre, in the panel's space.

@@ -170,10 +170,14 @@ public class RunTests : IDisposable
     [Fact]
     public void A_crystal_is_caught_only_on_the_platform_landed_on_and_is_worth_its_kind()
     {
-        // opening the game view again starts a new level with no move made
-        Play.Do("click GameView.OnSelectCharacterButton", "key escape", "click GameView.OnSelectCharacterButton", "key escape");
-        Assert.Contains("crystals=0", Play.Show());
+        // opening the game view again (by the back key or the back button) starts a new level with no move made
+        for (int i = 0; i < 10; i++)
+        {
+            Play.Do("click GameView.OnSelectCharacterButton", i % 2 == 0 ? "key escape" : "click CharactersSelectorView.OnBackButtonClick");
+            Assert.Contains("crystals=0", Play.Show());
+        }
 
+        Play.Start();
         var worth = new Dictionary<Enums.CoinsType, int> { { Enums.CoinsType.typeone, 10 }, { Enums.CoinsType.typetwo, 25 } };
         var caught = new HashSet<Enums.CoinsType>();
         for (int i = 0; i < 150 && caught.Count < 2 && !Player.isPlayerEat && !Player.isFalling; i++)
