@@ -47,6 +47,7 @@ public static class Program
             return "";
         }
         float seconds;
+        int number;
         switch (words[0])
         {
             case "tap":
@@ -64,8 +65,8 @@ public static class Program
             case "key" when words.Length == 2 && words[1] == "escape":
                 Input.PressKey(KeyCode.Escape);
                 break;
-            case "click" when words.Length >= 2:
-                return Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+            case "click" when words.Length >= 2 && int.TryParse(words.Length > 2 ? words[2] : "1", out number):
+                return Click(words[1], number);
             case "wait" when words.Length == 2 && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds):
                 EngineLoop.Run(seconds);
                 return "";

@@ -68,14 +68,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 				string str = string.Empty;
 				foreach (KeyValuePair<string, string> param in parameters)
 				{
-					if(val != param.Value || string.IsNullOrEmpty(val))
+					if(float.TryParse(param.Value, out x) || bool.TryParse(param.Value, out b))
                     {
                         string value1 = param.Value;
                         if (bool.TryParse(param.Value, out b))
                         {
                             value1 = b ? "1" : "0";
                         }
-						GameAnalytics.NewDesignEvent((eventName + ":") + (!string.IsNullOrEmpty(str) ? str + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
+						GameAnalytics.NewDesignEvent((eventName + ":") + (!string.IsNullOrEmpty(str) ? str + ":" : string.Empty) + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
 					}
 				}
 			}
@@ -83,14 +83,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 			{
 				foreach (KeyValuePair<string, string> param in parameters)
 				{
-					if(val != param.Value || string.IsNullOrEmpty(val))
+					if(float.TryParse(param.Value, out x) || bool.TryParse(param.Value, out b))
                     {
                         string value1 = param.Value;
                         if (bool.TryParse(param.Value, out b))
                         {
                             value1 = b ? "1" : "0";
                         }
-						GameAnalytics.NewDesignEvent(eventName  + ":" + (!string.IsNullOrEmpty(val) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
+						GameAnalytics.NewDesignEvent(eventName  + ":" + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
 					}
 				}
 			}
@@ -105,14 +105,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 	{
 		if(!string.IsNullOrEmpty(eventName) && !string.IsNullOrEmpty(currency) && amount != 0)
 		{
-			GameAnalytics.NewBusinessEvent ( CheckCurrency(currency), (int)amount, eventName , eventName, cartType );
+			GameAnalytics.NewBusinessEvent ( CheckCurrency(currency), (int)amount, itemType , eventName, cartType );
 			GA_BusinessEventWithValidation (eventName, currency, amount, itemType , cartType , receipt, signature);
 		}
 	}
 
 	public void GA_BusinessEventWithValidation ( string eventName , string currency , int amount , string itemType = "Purchase" , string cartType = "Shop" , string receipt = null , string signature = null ) 
 	{
-		GameAnalytics.NewBusinessEventGooglePlay ( currency, (int)amount, itemType , eventName, cartType , receipt , signature );
+		GameAnalytics.NewBusinessEventGooglePlay ( CheckCurrency(currency), (int)amount, itemType , eventName, cartType , receipt , signature );
 	}
 
 	private string CheckCurrency(string currency)

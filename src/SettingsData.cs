@@ -389,7 +389,7 @@ public class SettingsData : JsonInterface
         {
             for (int i = 0; i < (json as ArrayList).Count; i++)
             {
-                jsonT[i] = (json as ArrayList)[i];
+                jsonT[i.ToString()] = (json as ArrayList)[i];
             }
         }
 
@@ -422,7 +422,7 @@ public class SettingsData : JsonInterface
         {
             wakeupProbability = json.GetInt32("wakeUpProbability");
         }
-        else if (levelSettings.Count > 1)
+        else if (levelSettings.Count > 0)
         {
             if (levelSettings[levelSettings.Count - 1].scenarioId.Count >= 1)
             {
@@ -434,7 +434,7 @@ public class SettingsData : JsonInterface
         {
             timeDelayBeforeOpen = json.GetFloat("timedDelayBeforeAttack");
         }
-        else if (levelSettings.Count > 1)
+        else if (levelSettings.Count > 0)
         {
             if (levelSettings[levelSettings.Count - 1].scenarioId.Count >= 1)
             {
@@ -495,7 +495,7 @@ public class SettingsData : JsonInterface
         {
             for (int i = 0; i < (json as ArrayList).Count; i++)
             {
-                jsonT[i] = (json as ArrayList)[i];
+                jsonT[i.ToString()] = (json as ArrayList)[i];
             }
         }
 
@@ -530,7 +530,7 @@ public class SettingsData : JsonInterface
         {
             for (int i = 0; i < (json as ArrayList).Count; i++)
             {
-                jsonT[i] = (json as ArrayList)[i];
+                jsonT[i.ToString()] = (json as ArrayList)[i];
             }
         }
 
@@ -557,7 +557,7 @@ public class SettingsData : JsonInterface
         {
             return json.GetInt32("ScenePropsGapMin");
         }
-        else if(artObjectsData.Count > 1)
+        else if(artObjectsData.Count > 0)
         {
             return artObjectsData[artObjectsData.Count - 1].scenePropsGapMin;
         }
@@ -573,7 +573,7 @@ public class SettingsData : JsonInterface
         {
             return json.GetInt32("ScenePropsGapMax");
         }
-        else if(artObjectsData.Count > 1)
+        else if(artObjectsData.Count > 0)
         {
             return artObjectsData[artObjectsData.Count - 1].scenePropsGapMax;
         }
@@ -643,7 +643,7 @@ public class SettingsData : JsonInterface
         {
             for (int i = 0; i < (json as ArrayList).Count; i++)
             {
-                jsonT[i] = (json as ArrayList)[i];
+                jsonT[i.ToString()] = (json as ArrayList)[i];
             }
         }
 

@@ -63,7 +63,14 @@ public class SettingsDebugView : MonoBehaviour
 
 	private void OnSettingsFieldEndEdit(FieldInfo fieldInfo, string value)
 	{
-		fieldInfo.SetValue(SettingsManager.Instance.settings, Convert.ChangeType(value, fieldInfo.FieldType));
+		try
+		{
+			fieldInfo.SetValue(SettingsManager.Instance.settings, Convert.ChangeType(value, fieldInfo.FieldType));
+		}
+		catch (FormatException)
+		{
+			// a cleared or half-typed number keeps the setting's last value until the text is a number again
+		}
 	}
 
 	public void OnDisable()

@@ -108,6 +108,7 @@ public class AfterRunTests
         Assert.Contains("scoreLabel=\"0\" bestScoreLabel=\"1\"", show);
         Assert.Equal(new[] { "Rate us!", "Watch a video" }, TilesTopDown());
         Assert.Contains("TileComponent #1: mainLabel=\"Rate us!\"", show);
+        Assert.StartsWith("commands:", Play.Do("click TileComponent.OnClickEvent l"));
         Play.Do("click TileComponent.OnClickEvent 1", "wait 2");
         Assert.Equal(new[] { RateUsController.Instance.androidId }, StoreReviewService.Pages);
         Assert.DoesNotContain("Rate us!", Play.Show());

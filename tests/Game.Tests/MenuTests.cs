@@ -162,6 +162,9 @@ public class MenuTests
         Play.Do("click TileComponent.OnClickEvent", "wait 1", "click GiftView.OnClickGiftForse", "wait 4");
         Assert.Contains("design FreeGift:Open:01", Events.Events);
         Assert.Contains("design Crystals:Earned = " + SettingsManager.Instance.settings.giftRewardFirstGameTiers, Events.Events);
+        // text values name the event, numbers are its values
+        GameAnalyticsManager.Instance.LogEvent("Shop", new System.Collections.Generic.Dictionary<string, string> { { "item", "box" }, { "place", "menu" }, { "price", "100" } });
+        Assert.Contains("design Shop:menu:price = 100", Events.Events);
     }
 
     [Fact]
