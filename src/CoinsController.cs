@@ -130,7 +130,7 @@ public class CoinsController : MonoBehaviour
 			countOfCoinsReal -= _countCoins;
 			StopAllCoroutines ();
 			StartCoroutine (StartTickAnimation(countOfCoins, countOfCoinsReal, 
-				Mathf.Clamp((int)(Time.deltaTime/tickTime * (float)_countCoins), 1, _countCoins), false));
+				Mathf.Clamp((int)(Time.deltaTime/tickTime * (float)_countCoins), 1, _countCoins), countOfCoins < countOfCoinsReal));
 			return true;
 		}
 		return false;

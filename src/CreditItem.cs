@@ -18,7 +18,7 @@ public class CreditItem : MonoBehaviour
 			empoloymentLabel.text = InfoSettings.Instance.developerInfo[i].employment;
 		}
 
-		if(InfoSettings.Instance.developerInfo[i].employment.Contains("Copyright"))
+		if(!String.IsNullOrEmpty(InfoSettings.Instance.developerInfo[i].employment) && InfoSettings.Instance.developerInfo[i].employment.Contains("Copyright"))
 		{
 			empoloymentLabel.color = Color.white;
 		}

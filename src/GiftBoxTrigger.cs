@@ -51,7 +51,7 @@ public class GiftBoxTrigger : MonoBehaviour {
     private void ScaleToZero() {
         this.tweenScale.enabled = false;
         this.tweenScale.from = this.transform.localScale;
-        this.tweenScale.to = Vector3.one;
+        this.tweenScale.to = Vector3.zero;
         this.tweenScale.duration = 0.2f;
         this.tweenScale.ResetToBeginning();
         this.tweenScale.enabled = true;

@@ -131,7 +131,7 @@ public class GiftView : BaseView {
             CoinsController.Instance.WinCoins(giftRewardTapReward);
             backButton.SetActive(false);
             ClickEventForHand();
-            coinsWin++;
+            coinsWin += giftRewardTapReward;
         }
     }
     
@@ -145,8 +145,10 @@ public class GiftView : BaseView {
             timerSprite.fillAmount = Mathf.Clamp01((giftRewardBreakDuration - time)/giftRewardBreakDuration);
         }
         timerSprite.gameObject.SetActive(false);
-        startCalculate = false;
-        BrokenPinata();
+        if (startCalculate) {
+            startCalculate = false;
+            BrokenPinata();
+        }
     }
     
     public void OnClickGiftForse() {

@@ -72,7 +72,7 @@ public class RateUsController : Singleton<RateUsController>, ITileComponent
 
     public int GetPriority()
     {
-        return ( PlayerPrefs.GetInt("RateUsShowed", 0) <= showRateUsMaxShow ) ? ((CheckRateUs()) ? showRateUsPriority : 0) : 0;
+        return ( PlayerPrefs.GetInt("RateUsShowed", 0) < showRateUsMaxShow ) ? ((CheckRateUs()) ? showRateUsPriority : 0) : 0;
     }
 
     public string GetTileText()
@@ -91,7 +91,11 @@ public class RateUsController : Singleton<RateUsController>, ITileComponent
     public void OnClickEvent()
     {
         rateUsClickAnaliticsEventTrigger.TriggerEvent();
+#if UNITY_IOS
+        NativePluginManager.OpenReviewPage(iosId);
+#else
         NativePluginManager.OpenReviewPage(androidId);
+#endif
         PlayerPrefs.SetInt(_neverAskAgainKey, 1);
         PlayerPrefs.Save();
         Messenger.Broadcast("UpdateTile", tileData);

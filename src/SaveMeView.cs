@@ -98,6 +98,7 @@ public class SaveMeView : BaseView
 		base.OnDisable();
 		ForceStopAll();
 		ClearCharacterRoot();
+		CoinsController.onCrystalValueChangeAction -= OnCrystalValueChangeAction;
 		Messenger.RemoveListener<bool>("ActivateBlackScreen", ActivateBlackScreen);
 	}
 

@@ -73,6 +73,7 @@ public class ShareContent : MonoBehaviour {
 		Destroy(rt);
 
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy(screenShot);
 		System.IO.File.WriteAllBytes(destination, bytes);
 
 		if (complete != null) {

@@ -116,7 +116,7 @@ public class TryCharacterController : Singleton<TryCharacterController>, ITileCo
         List<CharacterConfig> characters = new List<CharacterConfig>();
         if (tryCharacterList.Count == 0)
         {
-            characters = new List<CharacterConfig>(CharactersConfig.Instance.characters);
+            characters = CharactersConfig.Instance.characters.FindAll(p => p.state == CharacterAvailability.Locked);
         }
         else
         {

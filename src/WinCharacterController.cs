@@ -371,7 +371,7 @@ public class WinCharacterController : Singleton<WinCharacterController>, ITileCo
                 targetDrop = (i - 1);
             }
         }
-        return (Random.Range(0, 101) <= newCharacterDropChance[targetDrop].characterChanse);
+        return (Random.Range(1, 101) <= newCharacterDropChance[targetDrop].characterChanse);
     }
 
     private CharacterConfig GetOldCharacter()

@@ -35,9 +35,11 @@ public class AfterRunTests
         int crystals;
         foreach (int price in new[] { 35, 70 })
         {
-            crystals = CoinsController.Instance.countOfCoins;
+            crystals = CoinsController.Instance.countOfCoins + 100;
             int score = ScoreManager.score;
             Assert.Contains("priceLabel=\"" + price + "\"", Play.Die());
+            // crystals won a moment before paying still count once the pay has ticked
+            CoinsController.Instance.WinCoins(100);
             Play.Do("click SaveMeView.OnYesButtonClick", "wait 6");
             Assert.Equal(crystals - price, CoinsController.Instance.countOfCoins);
             // the run goes on with its score
@@ -149,6 +151,15 @@ public class AfterRunTests
         Play.Start(fresh: false);
         Assert.Contains("mainLabel=\"Free gift in ", Play.Die());
         Assert.Equal(next, PlayerPrefs.GetInt("GiftNextTime"));
+
+        // the break button after a tap, before the timer runs out: one break, one prize
+        Play.Start();
+        Play.Die();
+        crystals = CoinsController.Instance.countOfCoins;
+        Play.Do("click TileComponent.OnClickEvent", "wait 1", "click GiftView.OnGiftCliftEvent", "click GiftView.OnClickGiftForse", "wait 4");
+        Assert.Contains("freeGiftYouWon=\"" + (1 + gift) + "\"", Play.Show());
+        Play.Do("wait 6");
+        Assert.Equal(crystals + 1 + gift, CoinsController.Instance.countOfCoins);
     }
 
     [Fact]

@@ -104,9 +104,15 @@ public class CharacterTests
     }
 
     // Four runs of a new player (or, fresh: false, after a restart on the kept state) make the try-character tile due; the first offered character is tried in the next run.
-    private static string TryCharacter(bool fresh = true)
+    // With anyCharacter the settings name no trial list and no smaller number: every character that is not owned is offered.
+    private static string TryCharacter(bool fresh = true, bool anyCharacter = false)
     {
         Play.Start(fresh);
+        if (anyCharacter)
+        {
+            SettingsManager.Instance.settings.tryCharacterList.Clear();
+            SettingsManager.Instance.settings.tryCharacterMax = CharactersConfig.Instance.characters.Count;
+        }
         Play.Die();
         for (int i = 1; i < 4; i++)
         {
@@ -114,6 +120,7 @@ public class CharacterTests
             Play.Die();
         }
         Assert.Contains("TileComponentBig", Play.Show());
+        Assert.All(GameScene.Active(typeof(CharactersObjectUI)), o => Assert.Equal(CharacterAvailability.Locked, ((CharactersObjectUI)o).CurrentCharacterConfig.state));
         CharacterConfig offered = ((CharactersObjectUI)GameScene.Active(typeof(CharactersObjectUI))[0]).CurrentCharacterConfig;
         string name = offered.name;
         Play.Do("click CharactersObjectUI.OnClick", "wait 3");
@@ -152,7 +159,7 @@ public class CharacterTests
         Character(4).state = CharacterAvailability.Available;
         CharactersConfig.Instance.SaveCharactersInList();
         CharacterController.Instance.CurrentCharacter = 4;
-        string name = TryCharacter(fresh: false);
+        string name = TryCharacter(fresh: false, anyCharacter: true);
         Play.Do("click TileComponentCharSell.OnPurchaseCharacter", "wait 1");
         Play.Start(fresh: false);
         Assert.Contains("character=4 Diver", Play.Show());

@@ -44,9 +44,11 @@ public class MenuTests
     public void Credits_list_the_shipped_developers_with_the_version_and_scroll_also_when_reopened()
     {
         Play.Start();
+        // an entry with no employment
+        InfoSettings.Instance.developerInfo.Insert(0, new DeveloperInfo { name = "Sound" });
         Play.Do("click GameView.OnSettingsButton", "click SettingsView.OnAboutViewOpen");
         string show = Play.Show();
-        foreach (string name in new[] { "Game design", "Programming", "Art" })
+        foreach (string name in new[] { "Sound", "Game design", "Programming", "Art" })
         {
             Assert.Contains("nameNameLabel=\"" + name + "\"", show);
         }
@@ -60,7 +62,7 @@ public class MenuTests
         Play.Do("click AboutView.OnBackButton");
         Assert.Contains("SettingsView:", Play.Show());
         Play.Do("click SettingsView.OnAboutViewOpen");
-        Assert.Equal(4, Count(typeof(CreditItem)));
+        Assert.Equal(5, Count(typeof(CreditItem)));
         y = content.localPosition.y;
         Play.Do("wait 1");
         Assert.True(content.localPosition.y > y + 50);
