@@ -52,8 +52,8 @@ public class CharacterSelector : MonoBehaviour {
 			animator = GetComponentInChildren<Animator>(true);
 			animator.enabled = false;
 		}
-		catch{
-			Debug.LogWarning("Get");
+		catch (System.Exception e){
+			Debug.LogException(e);
 		}
 	}
 

@@ -8,6 +8,9 @@ public class SpringRotation : MonoBehaviour
 
     private void Update()
     {
-        transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, target, Mathf.Clamp01(strength * Time.deltaTime));
+        Vector3 angles = transform.localEulerAngles;
+        Vector3 delta = target - angles;
+        delta = new Vector3((delta.x % 360f + 540f) % 360f - 180f, (delta.y % 360f + 540f) % 360f - 180f, (delta.z % 360f + 540f) % 360f - 180f);
+        transform.localEulerAngles = angles + delta * Mathf.Clamp01(strength * Time.deltaTime);
     }
 }

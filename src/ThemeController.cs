@@ -210,6 +210,7 @@ public class ThemeController : Singleton<ThemeController>
         mesh.uv = uvs.ToArray();
         mesh.SetColors(cols);
         mesh.triangles = indices;
+        Destroy(skyMeshFilter.mesh);
         skyMeshFilter.mesh = mesh;
     }
 

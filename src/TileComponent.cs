@@ -144,6 +144,10 @@ public class TileComponent : TileComponentBase, IComparable
 	{
 		if (isActiveAndEnabled)
 		{
+			if (updateInformationCoroutine != null)
+			{
+				StopCoroutine(updateInformationCoroutine);
+			}
 			updateInformationCoroutine = StartCoroutine(WaitAndUpdateInformation(false, 0));
 		}
 	}
@@ -237,6 +241,11 @@ public class TileComponent : TileComponentBase, IComparable
 			mainLabelTweenAlpha.ResetToBeginning();
 			mainLabelTweenAlpha.enabled = true; 
 			UpdateTextData();
+
+			if (everySecond)
+			{
+				OnStartUpdateCoroutina();
+			}
 		}
 	}
 

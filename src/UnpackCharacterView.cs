@@ -88,6 +88,7 @@ public class UnpackCharacterView : BaseView
 		WinPanel.SetActive(false);
 		priceLabel.text = WinCharacterController.Instance.countCharacterPrice.ToString();
 		
+		CoinsController.onCrystalValueChangeAction -= OnCrystalValueChangeAction;
 		CoinsController.onCrystalValueChangeAction += OnCrystalValueChangeAction;
 		
 		boxesAnimator.SetTrigger("StartAnimation");
