@@ -55,6 +55,15 @@ public class CameraController : Singleton<CameraController>
     public void OnDestroy()
     {
         LevelController.onGameStartAction -= OnGameStartAction;
+        EventsController.onClickAction -= OnClik;
+        EventsController.onDoubleClickAction -= OnClik;
+        EventsController.onLeftSwipeAction -= OnClik;
+        EventsController.onRightSwipeAction -= OnClik;
+        EventsController.onUpSwipeAction -= OnClik;
+        EventsController.onDownSwipeAction -= OnClik;
+        EventsController.onPressAndHold -= OnClik;
+        EventsController.onPressDown -= OnClik;
+        EventsController.onPressUp -= OnClik;
     }
 
     private void Init()

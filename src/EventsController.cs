@@ -60,7 +60,7 @@ public class EventsController : MonoBehaviour {
         _pressed = false; 
 
         // stop delayed process
-        StopCoroutine(WaitAndGoPressAndHold());
+        StopAllCoroutines();
     }
 
     private bool _canTriggerSwipe = false;
@@ -122,7 +122,7 @@ public class EventsController : MonoBehaviour {
 
     public void OnPress(bool isPressed)
     {
-        StopCoroutine(WaitAndGoPressAndHold());
+        StopAllCoroutines();
         if (isPressed)
         {
             if (isAllowCallbakClick)
@@ -130,6 +130,7 @@ public class EventsController : MonoBehaviour {
             if (!isHoldInProcess)
             {
                 currenttouch = touchId;
+                _pressed = true;
                 StartCoroutine(WaitAndGoPressAndHold());
             }
             else
@@ -142,6 +143,7 @@ public class EventsController : MonoBehaviour {
             if (isAllowCallbakClick)
                 onPressUp();
             touchId++;
+            isHoldInProcess = false;
         }
     }
 

@@ -165,6 +165,15 @@ public class GameView : BaseView
         ScoreManager.onScoreValueChangeAction -= new Action<int>(this.OnScoreValueChangeAction);
         ScoreManager.onBestScoreValueChangeAction -= new Action<int>(this.OnBestScoreValueChangeAction);
         CoinsController.onCrystalValueChangeAction -= new Action<int>(this.OnCrystalValueChangeAction);
+        EventsController.onClickAction -= new Action(this.OnClik);
+        EventsController.onDoubleClickAction -= new Action(this.OnClik);
+        EventsController.onLeftSwipeAction -= new Action(this.OnClik);
+        EventsController.onRightSwipeAction -= new Action(this.OnClik);
+        EventsController.onUpSwipeAction -= new Action<bool>(this.OnClik);
+        EventsController.onDownSwipeAction -= new Action(this.OnClik);
+        EventsController.onPressAndHold -= new Action(this.OnClik);
+        EventsController.onPressDown -= new Action(this.OnClik);
+        EventsController.onPressUp -= new Action(this.OnClik);
         onHideAction();
         isStartJump = false;
     }

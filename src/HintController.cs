@@ -5,6 +5,8 @@ using UnityEngine;
         {
             Action<Enums.HintObject> playetInputJumpAction;
             Action<Platform> playetPlatformChange;
+            Action<Enums.DeathType> gameOverAction;
+            Action playerStartFall;
             Enums.PlatformDirection mPlatformDirection;
             [SerializeField] private HintObjecUI hintObjectUI;
 	        private HintObject _currentHintObject;
@@ -110,15 +112,15 @@ using UnityEngine;
 
             void OnEnable()
             {
-                LevelController.onGameOverAction += (Enums.DeathType type) => { ForceResetHint(); };
-                PlayerController.onPlayerStartFall += () =>
+                LevelController.onGameOverAction += gameOverAction = (Enums.DeathType type) => { ForceResetHint(); };
+                PlayerController.onPlayerStartFall += playerStartFall = () =>
                 {
                     if (CurrentHintObject != null)
                     {
                         ForceResetHint();
                     }
                 };
-                PlayerController.onCurrentPlatformChange += (Platform platform) =>
+                PlayerController.onCurrentPlatformChange += playetPlatformChange = (Platform platform) =>
                 {
                     if(CurrentHintObject != null && PlayerController.Instance.GetNextPlatform() == CurrentHintObject.GetPlatform())
                     {}
@@ -131,6 +133,9 @@ using UnityEngine;
 
             void OnDisable()
             {
+                LevelController.onGameOverAction -= gameOverAction;
+                PlayerController.onPlayerStartFall -= playerStartFall;
+                PlayerController.onCurrentPlatformChange -= playetPlatformChange;
                 PlayerInputController.onJumpAction -= OnPlayerInputJumpAction;
             }
 
@@ -307,7 +312,11 @@ using UnityEngine;
 
             void ResetAction()
             {
-                hintObjectUI.OnStopMove();
-                CurrentHintObject = null;
+                // checking the previous hint leaves the hint that came after it
+                if (!forceCheckPreviousHint)
+                {
+                    hintObjectUI.OnStopMove();
+                    CurrentHintObject = null;
+                }
             }
 	}

@@ -32,6 +32,7 @@ public class HintObjecUI : MonoBehaviour {
             rootTweenAlpha.from = rootTweenAlpha.value;
             rootTweenAlpha.to = 0;
             rootTweenAlpha.duration = 0.2f;
+            rootTweenAlpha.onFinished.Clear();
             EventDelegate.Add(rootTweenAlpha.onFinished, () => {
                 rootOfObjects.SetActive(false);
                 rootTweenPosition.from = startPosition;

@@ -68,9 +68,17 @@ public class AfterRunTests
         Assert.Contains("GameCompleteView: crystalLabel=\"" + CoinsController.Instance.countOfCoins + "\" scoreLabel=\"" + ScoreManager.score + "\"", show);
         Assert.Equal(1, PlayerController.Instance.gameCount);
 
+        // a tap on the result screen leaves the hidden game view be: the first move of the next run starts the character's sounds
+        int sounds = 0;
+        Callback sound = () => sounds++;
+        Messenger.AddListener("StartCharacterSound", sound);
+        Play.Do("tap", "wait 1");
         RewardedAdService.Available = false;
         Play.Do("click GameCompleteView.OnPlayEvent", "wait 2");
+        Assert.Equal(0, sounds);
         Climb(SettingsManager.Instance.settings.saveMeScoreMin);
+        Assert.Equal(1, sounds);
+        Messenger.RemoveListener("StartCharacterSound", sound);
         CoinsController.Instance.ClearCoins();
         show = Play.Die();
         Assert.DoesNotContain("SaveMeView", show);

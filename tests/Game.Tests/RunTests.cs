@@ -165,6 +165,36 @@ public class RunTests : IDisposable
         Assert.Equal(settings.hintSwitcherMax, shown.GetValueOrDefault(Enums.HintType.switcher));
         Assert.Equal(settings.hintDoubleTapMax, shown.GetValueOrDefault(Enums.HintType.doubleTap));
         Assert.InRange(shown.GetValueOrDefault(Enums.HintType.topAttacker), 1, settings.hintTopAttackerMax);
+
+        // a swipe as the character lands on a switcher keeps its hint up; the double tap hint after it stays for the double jump
+        Play.Start();
+        Assert.True(Play.ClimbTo(p => IsSwitcherStart(Play.After(p)) && Play.Deadly(Play.After(Play.After(Play.After(p))))));
+        Platform start = Player.GetNextPlatform();
+        Play.Do(Play.Swipe(start));
+        for (int i = 0; i < 30 && Player.currentPlatform != start; i++)
+        {
+            Play.Do("wait 0.01");
+        }
+        Play.Do(Play.Swipe(Play.After(start)), "wait 0.4");
+        HintObject doubleTap = HintController.Instance.CurrentHintObject;
+        Assert.Equal(Enums.HintType.doubleTap, doubleTap.HintType);
+        Play.Do(Play.Swipe(Player.GetNextPlatform()));
+        Assert.Same(doubleTap, HintController.Instance.CurrentHintObject);
+    }
+
+    [Fact]
+    public void A_press_held_past_the_hold_delay_is_a_press_and_hold_also_right_after_a_tap()
+    {
+        int holds = 0;
+        Action hold = () => holds++;
+        EventsController.onPressAndHold += hold;
+        Play.Do("press", "wait 0.5", "release");
+        Assert.Equal(1, holds);
+        Play.Do("tap", "press", "wait 0.5", "release");
+        Assert.Equal(2, holds);
+        Play.Do("tap", "swipe up", "wait 0.5");
+        Assert.Equal(2, holds);
+        EventsController.onPressAndHold -= hold;
     }
 
     [Fact]
