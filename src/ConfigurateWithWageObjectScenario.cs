@@ -319,7 +319,7 @@ public class ConfigurateWithWageObjectScenario : Objects
 		
 		if (coinsCount > 0 && listOfCoins.size > 0)
 		{
-			if (UnityEngine.Random.Range(0, 100) <= coinsProbability && listOfCoins.Contains(index))
+			if (UnityEngine.Random.Range(0, 100) < coinsProbability && listOfCoins.Contains(index))
 			{
 				if (_platformType == Enums.PlatformType.DEFAULT ||
 				    _platformType == Enums.PlatformType.Attacker ||
@@ -382,7 +382,7 @@ public class ConfigurateWithWageObjectScenario : Objects
 						var isSetted = true;
 						while (isSetted)
 						{
-							var tmp = UnityEngine.Random.Range(1, countOfPlatforms);
+							var tmp = UnityEngine.Random.Range(1, countOfPlatforms + 1);
                             
 							if (!listOfCoins.Contains(tmp))
 							{

@@ -290,7 +290,7 @@ public class LevelBuilder : MonoBehaviour {
 
         //если направление изменено то зеленую часть платформы тоже меняем
         Vector3 posPlatformPart = platformToSpawn.midPointTransform.localPosition;
-        platformToSpawn.midPointTransform.localPosition = new Vector3(-dir * Mathf.Abs(posPlatformPart.x), posPlatformPart.y, posPlatformPart.z);
+        platformToSpawn.midPointTransform.localPosition = new Vector3((emptyPlatform.platformDirection == Enums.PlatformDirection.Right ? 1 : -1) * Mathf.Abs(posPlatformPart.x), posPlatformPart.y, posPlatformPart.z);
         platformToSpawn.platformDirection = emptyPlatform.platformDirection;
         
         PlatformsPool.Instance.AddItem<Platform>(emptyPlatform); // убираем из сцены пустую платформу потому как теперь на её месте зеленая платформа 

@@ -217,7 +217,7 @@ public class LevelBuilderScenario : Objects
 		
 		if (coinsCount > 0 && listOfCoins.size > 0)
 		{
-			if (UnityEngine.Random.Range(0, 100) <= coinsProbability && listOfCoins.Contains(index))
+			if (UnityEngine.Random.Range(0, 100) < coinsProbability && listOfCoins.Contains(index))
 			{
 				if (_platformType == Enums.PlatformType.DEFAULT ||
 				    _platformType == Enums.PlatformType.Attacker ||

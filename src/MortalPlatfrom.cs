@@ -103,7 +103,7 @@ public class MortalPlatfrom : Platform
         }
         else
         {
-            StartCoroutine(WaitAndClosePlatformCorout(delayBeforeClose));
+            StartCoroutine(waitAndCloseCorout = WaitAndClosePlatformCorout(delayBeforeClose));
         }
     }
 
@@ -134,14 +134,14 @@ public class MortalPlatfrom : Platform
                     StopCoroutine(waitAndResetState);
                 }
 
-                PlayerController.Instance.isPlayerEat = true;
-
                 StartEatParticleSystem();
 
                 if (!PlayerController.Instance.isPlayerEat)
                 {
                     PlayerController.Instance.PlayEatAudio();
                 }
+
+                PlayerController.Instance.isPlayerEat = true;
 
                 Debug.Log("GameOver Mortal");
                 OnPlayAnimationAttack();
@@ -296,6 +296,7 @@ public class MortalPlatfrom : Platform
                 }
             }
 
+            timeWait += Time.deltaTime;
             yield return null;
         }
 
@@ -403,6 +404,7 @@ public class MortalPlatfrom : Platform
         if (onPlayerEnterCorout != null)
         {
             StopCoroutine(onPlayerEnterCorout);
+            onPlayerEnterCorout = null;
         }
 
         StartCoroutine(StartEatParticle());

@@ -104,11 +104,13 @@ public abstract class Platform : MonoBehaviour
         if (bestScoreObject != null)
         {
             Destroy(bestScoreObject.gameObject);
+            bestScoreObject = null;
         }
 
         if (coins != null)
         {
             Destroy(coins.gameObject);
+            coins = null;
         }
 
         if (isActiveAndEnabled)

@@ -116,6 +116,9 @@ public class PlatformManager : MonoBehaviour
                 case PlatformType.EMPTY:
                     returned = PlatformType.EMPTY;
                     break;
+                case PlatformType.Attacker:
+                    returned = PlatformType.Attacker;
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }

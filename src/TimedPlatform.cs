@@ -396,13 +396,13 @@ public class TimedPlatform : Platform {
             anim.SetBool("onPlayer", true);
             anim.SetBool("charDead", true);
 
-            PlayerController.Instance.isPlayerEat = true;
-
             StartEatParticleSystem();
             if (!PlayerController.Instance.isPlayerEat)
             {
                 PlayerController.Instance.PlayEatAudio();
             }
+
+            PlayerController.Instance.isPlayerEat = true;
 
             LevelController.Instance.GameOver(Enums.DeathType.EATEN);
             
@@ -437,6 +437,7 @@ public class TimedPlatform : Platform {
                     _timeWait = timedForcedAttackDelay;
                 }
             }
+            timeWait += Time.deltaTime;
             yield return null;
 
         }

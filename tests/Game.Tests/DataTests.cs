@@ -102,6 +102,11 @@ public class DataTests
         Assert.Equal(Enums.PlatformType.DEFAULT, wage[9].PlatformType);
         Assert.True(weighted.IsScenarioEnd());
         Assert.Equal(2, wage.Count(c => c.CoinsType != Enums.CoinsType.none));
+
+        // with no scenario the platform manager deals the platforms, attackers among them
+        PlatformManager.Instance.Init();
+        List<Enums.PlatformType> dealt = Enumerable.Range(0, 50).Select(i => PlatformManager.Instance.GetNextPlatform()).ToList();
+        Assert.Contains(Enums.PlatformType.Attacker, dealt);
     }
 
     [Fact]

@@ -73,7 +73,7 @@ public class MenuTests
         Play.Do("click GameView.OnPause");
         Assert.DoesNotContain("PausePanel", Play.Show());
 
-        Play.Do("tap", "wait 1", "click GameView.OnPause");
+        Play.Do("tap", "wait 0.5", "click GameView.OnPause");
         float time = Time.time;
         Play.Do("wait 2");
         Assert.Equal(time, Time.time);

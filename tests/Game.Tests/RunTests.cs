@@ -72,9 +72,12 @@ public class RunTests : IDisposable
     public void A_timed_platform_eats_after_its_delay_but_not_before()
     {
         Assert.True(Play.ClimbTo(p => Plain(p) && IsPlainTimed(Play.After(p))));
-        Play.Do(Play.Swipe(Player.GetNextPlatform()), "wait 0.5");
+        Platform timed = Player.GetNextPlatform();
+        Play.Do(Play.Swipe(timed), "wait 0.4");
+        // it bites once its delay has passed since the landing
+        Play.Do(FormattableString.Invariant($"wait {timed.timedPlatformDelay - 0.1f}"));
         Assert.Empty(this.deaths);
-        Play.Do("wait 2");
+        Play.Do("wait 0.2");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
         Assert.Contains("eaten=True", Play.Show());
     }
@@ -91,9 +94,25 @@ public class RunTests : IDisposable
     [Fact]
     public void A_mortal_platform_eats()
     {
-        Assert.True(Play.ClimbTo(p => Plain(p) && Play.After(p).platformType == Enums.PlatformType.MORTAL, 120));
-        Play.Do(Play.Swipe(Player.GetNextPlatform()), "wait 1");
+        // save-mes paid in crystals, with a respite long enough to leave the platform and come back
+        SettingsManager.Instance.settings.saveMeTimeGap = 0;
+        SettingsManager.Instance.settings.saveMeTimedDelay = 2f;
+        CoinsController.Instance.WinCoins(300);
+        Assert.True(Play.ClimbTo(p => Plain(p) && Play.After(p).platformType == Enums.PlatformType.MORTAL && IsPlainTimed(Play.After(Play.After(p)))
+            && ScoreManager.score >= SettingsManager.Instance.settings.saveMeScoreMin, 150));
+        Platform mortal = Player.GetNextPlatform();
+        Play.Do(Play.Swipe(mortal), "wait 1");
         Assert.Equal(new[] { Enums.DeathType.EATEN }, this.deaths);
+
+        // saved on it, the character jumps on and back onto it, which eats; saved again, it bites as a timed platform after the respite and its delay
+        Platform next = Play.After(mortal);
+        Play.Do("wait 2", "click SaveMeView.OnYesButtonClick", "wait 4.8", Play.Swipe(next), "wait 0.4", Play.Swipe(next, false), "wait 3");
+        Assert.Equal(2, this.deaths.Count);
+        Assert.Same(mortal, Player.currentPlatform);
+        Play.Do("click SaveMeView.OnYesButtonClick", "wait 6.2");
+        Assert.Equal(2, this.deaths.Count);
+        Play.Do("wait 0.4");
+        Assert.Equal(3, this.deaths.Count);
     }
 
     [Fact]
@@ -173,9 +192,17 @@ public class RunTests : IDisposable
         // opening the game view again (by the back key or the back button) starts a new level with no move made
         for (int i = 0; i < 10; i++)
         {
-            Play.Do("click GameView.OnSelectCharacterButton", i % 2 == 0 ? "key escape" : "click CharactersSelectorView.OnBackButtonClick");
+            Play.Do("click GameView.OnSelectCharacterButton", i % 2 == 0 ? "key escape" : "click CharactersSelectorView.OnBackButtonClick", "wait 0.1");
             Assert.Contains("crystals=0", Play.Show());
+            // a platform laid again holds the crystal its scenario gives, although the crystal it held before goes only at the frame's end
+            Assert.All(LevelBuilder.Instance.activePlatforms, p => Assert.Equal(p.coinsType != Enums.CoinsType.none, p.GetComponentInChildren<Coins>() != null));
         }
+        // so does a platform that held the best score's marker
+        Platform top = LevelBuilder.Instance.activePlatforms.Last.Value;
+        top.ActivateBestScoreObject();
+        top.Init(new ScenarioComponent(Enums.PlatformType.TIMED, Enums.CoinsType.typetwo, 0));
+        Play.Do("wait 0.1");
+        Assert.Equal(Enums.CoinsType.typetwo, top.GetComponentInChildren<Coins>()?.coinType);
 
         Play.Start();
         var worth = new Dictionary<Enums.CoinsType, int> { { Enums.CoinsType.typeone, 10 }, { Enums.CoinsType.typetwo, 25 } };
