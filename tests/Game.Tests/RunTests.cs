@@ -187,7 +187,7 @@ public class RunTests : IDisposable
 
         // a swipe as the character lands on a switcher keeps its hint up; the double tap hint after it stays for the double jump
         Play.Start();
-        Assert.True(Play.ClimbTo(p => IsSwitcherStart(Play.After(p)) && Play.Deadly(Play.After(Play.After(Play.After(p))))));
+        Assert.True(Play.ClimbTo(p => IsSwitcherStart(Play.After(p)) && Play.Deadly(Play.After(Play.After(Play.After(p)))), 160));
         Platform start = Player.GetNextPlatform();
         Play.Do(Play.Swipe(start));
         for (int i = 0; i < 30 && Player.currentPlatform != start; i++)
