@@ -9,8 +9,7 @@ public class SpringRotation : MonoBehaviour
     private void Update()
     {
         Vector3 angles = transform.localEulerAngles;
-        Vector3 delta = target - angles;
-        delta = new Vector3((delta.x % 360f + 540f) % 360f - 180f, (delta.y % 360f + 540f) % 360f - 180f, (delta.z % 360f + 540f) % 360f - 180f);
+        Vector3 delta = new Vector3(Mathf.DeltaAngle(angles.x, target.x), Mathf.DeltaAngle(angles.y, target.y), Mathf.DeltaAngle(angles.z, target.z));
         transform.localEulerAngles = angles + delta * Mathf.Clamp01(strength * Time.deltaTime);
     }
 }

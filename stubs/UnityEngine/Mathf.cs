@@ -24,6 +24,8 @@ namespace UnityEngine
         public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        // The shortest turn from current to target, in -180..180 degrees.
+        public static float DeltaAngle(float current, float target) { return ((target - current) % 360f + 540f) % 360f - 180f; }
     }
 
     // Deterministic: the same seed (0 until InitState is called) gives the same sequence on every run.
