@@ -67,7 +67,7 @@ public class CloudsController : MonoBehaviour
     {
         for (int i = CloudGroupCount; i > 0; i--)
         {
-            GameObject cloud = Instantiate(decorPrefab) as GameObject;
+            GameObject cloud = Instantiate(decorPrefab);
             cloud.transform.parent = cloudsParent.transform;
             cloud.transform.localPosition = new Vector3(0, DistanceBetweenCloudsGroups * (i - 1) + StartYOffset, 0);
             cloud.transform.localRotation = Quaternion.Euler(0, 0, 0);

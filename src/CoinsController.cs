@@ -44,13 +44,13 @@ public class CoinsController : MonoBehaviour
 
 	public Transform GetTenCentCoins()
 	{
-		var coins = Instantiate (tenCoins) as Coins;
+		var coins = Instantiate (tenCoins);
 		return coins.GetComponent<Coins> ().transform;
 	}
 
 	public Transform GetTwentyFiveCentCoins()
 	{
-		var coins = Instantiate (twentyFiveCoints) as Coins;
+		var coins = Instantiate (twentyFiveCoints);
 		return coins.GetComponent<Coins> ().transform;
 	}
 

@@ -105,14 +105,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 	{
 		if(!string.IsNullOrEmpty(eventName) && !string.IsNullOrEmpty(currency) && amount != 0)
 		{
-			GameAnalytics.NewBusinessEvent ( CheckCurrency(currency), (int)amount, itemType , eventName, cartType );
+			GameAnalytics.NewBusinessEvent ( CheckCurrency(currency), amount, itemType , eventName, cartType );
 			GA_BusinessEventWithValidation (eventName, currency, amount, itemType , cartType , receipt, signature);
 		}
 	}
 
 	public void GA_BusinessEventWithValidation ( string eventName , string currency , int amount , string itemType = "Purchase" , string cartType = "Shop" , string receipt = null , string signature = null ) 
 	{
-		GameAnalytics.NewBusinessEventGooglePlay ( CheckCurrency(currency), (int)amount, itemType , eventName, cartType , receipt , signature );
+		GameAnalytics.NewBusinessEventGooglePlay ( CheckCurrency(currency), amount, itemType , eventName, cartType , receipt , signature );
 	}
 
 	private string CheckCurrency(string currency)

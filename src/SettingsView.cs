@@ -75,7 +75,7 @@ public class SettingsView : BaseView {
 		foreach (FieldInfo fieldInfo in settings.GetFields()) {
 			var showAttribute = Attribute.GetCustomAttribute(fieldInfo, typeof(ShowField)) as ShowField;
 			if(showAttribute != null) {
-				var settingsField = Instantiate(settingsFieldPrefabGameObject) as GameObject;
+				var settingsField = Instantiate(settingsFieldPrefabGameObject);
 				var tempSettingField = settingsField.GetComponent<SettingField>();
 				tempSettingField.fieldLabelText.text = fieldInfo.Name;
 				tempSettingField.inputField.value = fieldInfo.GetValue(SettingsManager.Instance.settings).ToString();

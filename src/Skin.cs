@@ -45,7 +45,7 @@ public class Skin : MonoBehaviour
 			{
 				if (weatherObject == null) continue;
 				
-				GameObject obj = Instantiate(weatherObject) as GameObject;
+				GameObject obj = Instantiate(weatherObject);
 
 				Transform parent = obj.transform;
 				parent.parent = CloudsController.Instance.cameraTarget.transform;
