@@ -198,7 +198,7 @@ public class GameCompleteView : BaseView
         StartPolaroidEffect();
         if (String.IsNullOrEmpty(destination))
         {
-            Singleton<ShareController>.Instance.ShareCharacterScoreScore(Localization.Get("const_share_title"), String.Format(Localization.Get("const_share_score"), ScoreManager.score, ScoreManager.highScore),
+            Singleton<ShareController>.Instance.ShareCharacterScore(Localization.Get("const_share_title"), String.Format(Localization.Get("const_share_score"), ScoreManager.score, ScoreManager.highScore),
             new Callback<string, Texture2D>(SetTexture));
         }
         else

@@ -407,11 +407,11 @@ public class MortalPlatfrom : Platform
             onPlayerEnterCorout = null;
         }
 
-        StartCoroutine(StartEatParticle());
+        StartCoroutine(WaitAndStartSaveMeParticle());
         Invoke("StartTest", 1.5f);
     }
 
-    private IEnumerator StartEatParticle()
+    private IEnumerator WaitAndStartSaveMeParticle()
     {
         yield return new WaitForSeconds(1.1f);
         StartSaveMeParticleSystem();

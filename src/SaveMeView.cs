@@ -79,7 +79,7 @@ public class SaveMeView : BaseView
 		base.OnEnable();
 		UpdateCoins();
 		CoinsController.onCrystalValueChangeAction += OnCrystalValueChangeAction;
-		StartShadowTweenScale();
+		StartLineTweenScale();
 		SetCorrectSpriteAndText();
 		StartCharacterScale();
 		saveMeShowAnaliticsEventTrigger.TriggerEvent();
@@ -139,7 +139,7 @@ public class SaveMeView : BaseView
 		labelCoins.text = CoinsController.Instance.countOfCoins.ToString();
 	}
 
-	private void StartShadowTweenScale()
+	private void StartLineTweenScale()
 	{
 		lineRootTweenScale.enabled = false;
 		lineRootTweenScale.from = startScaleLine;

@@ -59,7 +59,7 @@ public class ShareController : Singleton<ShareController>
         }
     }
 
-    public void ShareCharacterScoreScore(string title, string message, Callback<string, Texture2D> setTexture)
+    public void ShareCharacterScore(string title, string message, Callback<string, Texture2D> setTexture)
     {
         if (shareStarted)
         {

@@ -967,12 +967,12 @@ public class TimedPlatform : Platform {
         {
             StopCoroutine(onPlayerEnterAttackerInAirCorout);
         }
-        StartCoroutine(StartEatParticle());
+        StartCoroutine(WaitAndStartSaveMeParticle());
 
         Invoke("StartTest", 3f);
     }
 
-    IEnumerator StartEatParticle()
+    IEnumerator WaitAndStartSaveMeParticle()
     {
         yield return new WaitForSeconds(1.1f);
         StartSaveMeParticleSystem();
