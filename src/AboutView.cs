@@ -25,10 +25,10 @@ public class AboutView : BaseView
 
 	private void Start()
 	{
-		for (int name = InfoSettings.Instance.developerInfo.Count - 1; name >= 0; name-- )
+		for (int i = InfoSettings.Instance.developerInfo.Count - 1; i >= 0; i-- )
 		{
 			GameObject nextItem = NGUITools.AddChild(listDevelopers, prefabDeveloper);
-			nextItem.GetComponent<CreditItem>().UpdateLabel(name);
+			nextItem.GetComponent<CreditItem>().UpdateLabel(i);
 		}
 		listDevelopers.GetComponent<UITable>().enabled = true;
 		
@@ -68,11 +68,11 @@ public class AboutView : BaseView
 	{
 		newPositionTwo = new Vector3(0f, -(scrollView.panel.baseClipRegion.w/2 + scrollView.transform.localPosition.y - (fromStart ? -200 : 300)));
 		scrollView.transform.localPosition += newPositionTwo;
-		Vector2 uv1 = scrollView.panel.clipOffset;
-		uv1.x -= newPositionTwo.x;
-		uv1.y -= newPositionTwo.y;
+		Vector2 clipOffset = scrollView.panel.clipOffset;
+		clipOffset.x -= newPositionTwo.x;
+		clipOffset.y -= newPositionTwo.y;
 		
-		scrollView.panel.clipOffset = uv1;
+		scrollView.panel.clipOffset = clipOffset;
 		
 	}
 	

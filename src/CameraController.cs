@@ -412,14 +412,14 @@ public class CameraController : Singleton<CameraController>
         {
             isAllowTween = !isAllowTween;
 
-            Vector3 target = cameraTarget.transform.localPosition;
-            Vector3 from = target;
-            from.y = 0f;
-            target.y = 1.3f;
+            Vector3 fromPosition = cameraTarget.transform.localPosition;
+            Vector3 toPosition = fromPosition;
+            toPosition.y = 0f;
+            fromPosition.y = 1.3f;
 
             cameraTweenPostition.enabled = false;
-            cameraTweenPostition.from = target;
-            cameraTweenPostition.to = from;
+            cameraTweenPostition.from = fromPosition;
+            cameraTweenPostition.to = toPosition;
             cameraTweenPostition.duration = time;
             cameraTweenPostition.worldSpace = false;
             cameraTweenPostition.ResetToBeginning();

@@ -81,9 +81,9 @@ public class CharacterSound : MonoBehaviour
 
 		if(randomList.Count > 0)
 		{
-			int num = randomList[0];
+			int index = randomList[0];
 			randomList.RemoveAt(0);
-			return num;
+			return index;
 		}
 		return -1;
 	}
@@ -91,20 +91,20 @@ public class CharacterSound : MonoBehaviour
 	void GenerateNewRandomList()
 	{
 		randomList.Clear();
-		int num = 0;
+		int index = 0;
 
 		if(charactertAudioList.Count > 0)
 		{
 			while(randomList.Count < charactertAudioList.Count)
 			{
-				num = Random.Range(0, charactertAudioList.Count);
-				if(randomList.Contains(num))
+				index = Random.Range(0, charactertAudioList.Count);
+				if(randomList.Contains(index))
 				{
 					continue;
 				}
 				else
 				{
-					randomList.Add(num);
+					randomList.Add(index);
 				}
 			}
 		}
@@ -113,12 +113,12 @@ public class CharacterSound : MonoBehaviour
 	#region Jump audio
 	public AudioSource CharacterPlayJumpAudio(out bool isAllow)
 	{
-		int num = GetNextJumpAudio();
+		int index = GetNextJumpAudio();
 
-		if(num != -1 && num < charactertJumpsAudioList.Count)
+		if(index != -1 && index < charactertJumpsAudioList.Count)
 		{
 			isAllow = true;
-			return charactertJumpsAudioList[num];
+			return charactertJumpsAudioList[index];
 		}
 
 		isAllow = false;
@@ -142,9 +142,9 @@ public class CharacterSound : MonoBehaviour
 			
 			if(randomJumpList.Count > 0)
 			{
-				int num = randomJumpList[0];
+				int index = randomJumpList[0];
 				randomJumpList.RemoveAt(0);
-				return num;
+				return index;
 			}
 			return -1;
 		}
@@ -154,20 +154,20 @@ public class CharacterSound : MonoBehaviour
 	void GenerateNewJumpRandomList()
 	{
 		randomJumpList.Clear();
-		int num = 0;
+		int index = 0;
 		
 		if(charactertJumpsAudioList.Count > 0)
 		{
 			while(randomJumpList.Count < charactertJumpsAudioList.Count)
 			{
-				num = Random.Range(0, charactertJumpsAudioList.Count);
-				if(randomJumpList.Contains(num))
+				index = Random.Range(0, charactertJumpsAudioList.Count);
+				if(randomJumpList.Contains(index))
 				{
 					continue;
 				}
 				else
 				{
-					randomJumpList.Add(num);
+					randomJumpList.Add(index);
 				}
 			}
 		}

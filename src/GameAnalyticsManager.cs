@@ -14,7 +14,7 @@ public class GameAnalyticsManager : AnalyticsInterface
 
 	private string levelNumber = string.Empty;
 
-    private bool b;
+    private bool boolValue;
 
     public static GameAnalyticsManager Instance
 	{
@@ -45,17 +45,17 @@ public class GameAnalyticsManager : AnalyticsInterface
 	{
 		if(parameters != null)
 		{
-			float x = 0f;
+			float floatValue = 0f;
 			parsed = false;
 			val = string.Empty;
             levelNumber = string.Empty;
-            b = false;
+            boolValue = false;
             foreach (KeyValuePair<string, string> param in parameters)
 			{
-				parsed = float.TryParse (param.Value, out x);
+				parsed = float.TryParse (param.Value, out floatValue);
                 if (!parsed)
                 {
-                    parsed = bool.TryParse(param.Value, out b);
+                    parsed = bool.TryParse(param.Value, out boolValue);
                     if (!parsed)
                     {
                         val = param.Value;
@@ -68,14 +68,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 				string str = string.Empty;
 				foreach (KeyValuePair<string, string> param in parameters)
 				{
-					if(float.TryParse(param.Value, out x) || bool.TryParse(param.Value, out b))
+					if(float.TryParse(param.Value, out floatValue) || bool.TryParse(param.Value, out boolValue))
                     {
-                        string value1 = param.Value;
-                        if (bool.TryParse(param.Value, out b))
+                        string eventValue = param.Value;
+                        if (bool.TryParse(param.Value, out boolValue))
                         {
-                            value1 = b ? "1" : "0";
+                            eventValue = boolValue ? "1" : "0";
                         }
-						GameAnalytics.NewDesignEvent((eventName + ":") + (!string.IsNullOrEmpty(str) ? str + ":" : string.Empty) + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
+						GameAnalytics.NewDesignEvent((eventName + ":") + (!string.IsNullOrEmpty(str) ? str + ":" : string.Empty) + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(eventValue));
 					}
 				}
 			}
@@ -83,14 +83,14 @@ public class GameAnalyticsManager : AnalyticsInterface
 			{
 				foreach (KeyValuePair<string, string> param in parameters)
 				{
-					if(float.TryParse(param.Value, out x) || bool.TryParse(param.Value, out b))
+					if(float.TryParse(param.Value, out floatValue) || bool.TryParse(param.Value, out boolValue))
                     {
-                        string value1 = param.Value;
-                        if (bool.TryParse(param.Value, out b))
+                        string eventValue = param.Value;
+                        if (bool.TryParse(param.Value, out boolValue))
                         {
-                            value1 = b ? "1" : "0";
+                            eventValue = boolValue ? "1" : "0";
                         }
-						GameAnalytics.NewDesignEvent(eventName  + ":" + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(value1));
+						GameAnalytics.NewDesignEvent(eventName  + ":" + (!string.IsNullOrEmpty(levelNumber) ? levelNumber + ":" : string.Empty) + (!string.IsNullOrEmpty(val) ? val + ":" : string.Empty) + param.Key, System.Convert.ToSingle(eventValue));
 					}
 				}
 			}

@@ -216,11 +216,11 @@ using UnityEngine;
 				DoubleTapShowReset = 0;
 			}
 
-			private void OnPlayerInputJumpAction(Enums.HintObject o)
+			private void OnPlayerInputJumpAction(Enums.HintObject hintObject)
 			{
 				if (forceCheckPreviousHint)
 				{
-					OnSwipeJumpAction(PreviousHintObject, o, previousPlatformDirection);
+					OnSwipeJumpAction(PreviousHintObject, hintObject, previousPlatformDirection);
 					ignoreJumpCount --;
 					return;
 				}
@@ -233,7 +233,7 @@ using UnityEngine;
 				{
 					return;
 				}
-				OnSwipeJumpAction(CurrentHintObject, o, mPlatformDirection);
+				OnSwipeJumpAction(CurrentHintObject, hintObject, mPlatformDirection);
 
 			}
 

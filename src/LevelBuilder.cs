@@ -194,8 +194,8 @@ public class LevelBuilder : MonoBehaviour {
             GameObject.Destroy(activePlatforms.Last.Value.gameObject.GetComponent<Platform>().additionalHintObject);
         }
         
-        platformToSpawn.gameObject.name += "  " + i;
-        i++;
+        platformToSpawn.gameObject.name += "  " + platformNameIndex;
+        platformNameIndex++;
 
         activePlatforms.AddLast(platformToSpawn); // добавляем платформу в список активных платформ
 
@@ -205,21 +205,21 @@ public class LevelBuilder : MonoBehaviour {
         return platformToSpawn; // возвращаем созданную платформу
     }
 
-    private int i;
+    private int platformNameIndex;
 
     //Если три последние платформы TIMED, то средняя из них начинает считать обратно
     private void PreActivateWakeUpLogic() {
-        List<Platform> arScore = activePlatforms.ToList();
-        int endInd = arScore.Count;
+        List<Platform> platforms = activePlatforms.ToList();
+        int endInd = platforms.Count;
         if (endInd > 3) {
-            var currentEnd = arScore[endInd - 1] as TimedPlatform;
-            var currentEnd3 = arScore[endInd - 3] as TimedPlatform;
+            var currentEnd = platforms[endInd - 1] as TimedPlatform;
+            var currentEnd3 = platforms[endInd - 3] as TimedPlatform;
             if (currentEnd && currentEnd3
             && !currentEnd.isPartOfAttacker && !currentEnd.isPlatformSwitcher
-            && arScore[endInd - 2] as TimedPlatform && !currentEnd3.isPartOfAttacker && !currentEnd3.isPlatformSwitcher
-            && !(arScore[endInd - 2] as TimedPlatform).isPartOfAttacker && !(arScore[endInd - 2] as TimedPlatform).isPlatformSwitcher
+            && platforms[endInd - 2] as TimedPlatform && !currentEnd3.isPartOfAttacker && !currentEnd3.isPlatformSwitcher
+            && !(platforms[endInd - 2] as TimedPlatform).isPartOfAttacker && !(platforms[endInd - 2] as TimedPlatform).isPlatformSwitcher
             ) {
-                (arScore[endInd - 2] as TimedPlatform).PreWakeUpActivated();
+                (platforms[endInd - 2] as TimedPlatform).PreWakeUpActivated();
             }
         }
     }

@@ -55,9 +55,9 @@ public class PlayerSoundPlay : MonoBehaviour
     {
         if (PlayerController.Instance.isCharacterSoundInstantiate)
         {
-            bool flag;
-            AudioSource source = PlayerController.Instance.CharacterSoundSystem.CharacterPlayJumpAudio(out flag);
-            if (flag)
+            bool isAllow;
+            AudioSource source = PlayerController.Instance.CharacterSoundSystem.CharacterPlayJumpAudio(out isAllow);
+            if (isAllow)
             {
                 SoundExtensions.PlayEffect(source, true);
                 return true;

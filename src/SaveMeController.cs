@@ -152,7 +152,7 @@ public class SaveMeController : Singleton<SaveMeController>
     }
 
 
-    private void OnAdRewardedShow(bool b)
+    private void OnAdRewardedShow(bool watched)
     {
 
        
@@ -160,7 +160,7 @@ public class SaveMeController : Singleton<SaveMeController>
         Messenger.Broadcast("ActivateBlackScreen", false);
 
 
-        if (b)
+        if (watched)
         {
             PlayerController.Instance.SaveMeAction();
             ViewManager.Instance.ShowGameViewAfterSaveMe();

@@ -175,9 +175,9 @@ public class SaveMeView : BaseView
 		player = NGUITools.AddChild(characterRoot, Resources.Load(pathById, typeof(GameObject)) as GameObject);
 		animator = player.GetComponentInChildren<Animator>();
 		SetCorrectSacelForCharacter(currentCharacter);
-		Vector3 zero = Vector3.zero;
-		zero.y = -0.8f;
-		player.transform.localPosition = zero;
+		Vector3 characterPosition = Vector3.zero;
+		characterPosition.y = -0.8f;
+		player.transform.localPosition = characterPosition;
 	}
 
 	private void SetCorrectSacelForCharacter(int id)

@@ -13,7 +13,7 @@ public class ScaleMesh : MonoBehaviour
 	private Vector2 GetSizeWindow()
 	{
 		UIRoot uIRoot = NGUITools.FindInParents<UIRoot>(base.gameObject);
-		float num = (float)uIRoot.activeHeight / (float)Screen.height;
-		return new Vector2(Mathf.Ceil((float)Screen.width * num), Mathf.Ceil((float)Screen.height * num));
+		float pixelSizeAdjustment = (float)uIRoot.activeHeight / (float)Screen.height;
+		return new Vector2(Mathf.Ceil((float)Screen.width * pixelSizeAdjustment), Mathf.Ceil((float)Screen.height * pixelSizeAdjustment));
 	}
 }

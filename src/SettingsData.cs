@@ -395,14 +395,14 @@ public class SettingsData : JsonInterface
 
         levelSettings.Clear();
 
-        List<int> sortdirections = new List<int>();
+        List<int> sortedBreakpoints = new List<int>();
         foreach (var item in jsonT.Keys)
         {
-            sortdirections.Add(Convert.ToInt32(item));
+            sortedBreakpoints.Add(Convert.ToInt32(item));
         }
-        sortdirections.Sort((x, y) => x.CompareTo(y));
+        sortedBreakpoints.Sort((x, y) => x.CompareTo(y));
 
-        foreach (var item in sortdirections)
+        foreach (var item in sortedBreakpoints)
         {
             levelSettings.Add(new LevelSettings(item, LevelObjectivesFromJson((Hashtable)jsonT[item.ToString()])));
         }
@@ -474,12 +474,12 @@ public class SettingsData : JsonInterface
         Hashtable jsonT = new Hashtable();
         foreach (var item in levelSettings)
         {
-            Hashtable tempQuest = new Hashtable();
-            tempQuest["scenario"] = item.ToJson();
-            tempQuest["timedDelayBeforeAttack"] = item.scenarioId[0].timeDelayBeforeOpen;
-            tempQuest["wakeUpProbability"] = item.scenarioId[0].wakeUpProbability;
+            Hashtable levelJson = new Hashtable();
+            levelJson["scenario"] = item.ToJson();
+            levelJson["timedDelayBeforeAttack"] = item.scenarioId[0].timeDelayBeforeOpen;
+            levelJson["wakeUpProbability"] = item.scenarioId[0].wakeUpProbability;
 
-            jsonT[item.breakPointScore] = tempQuest;
+            jsonT[item.breakPointScore] = levelJson;
         }
         return jsonT;
     }
@@ -536,14 +536,14 @@ public class SettingsData : JsonInterface
 
         artObjectsData.Clear();
 
-        List<int> sortdirections = new List<int>();
+        List<int> sortedBreakpoints = new List<int>();
         foreach (var item in jsonT.Keys)
         {
-            sortdirections.Add(Convert.ToInt32(item));
+            sortedBreakpoints.Add(Convert.ToInt32(item));
         }
-        sortdirections.Sort((x, y) => x.CompareTo(y));
+        sortedBreakpoints.Sort((x, y) => x.CompareTo(y));
 
-        foreach (var item in sortdirections)
+        foreach (var item in sortedBreakpoints)
         {
             Hashtable temp = (Hashtable)jsonT[item.ToString()];
             artObjectsData.Add(new ArtObjectData(item, GetScenePropsGapMin(temp), GetScenePropsGapMax(temp), GetArtObjectElements(temp)));
@@ -612,11 +612,11 @@ public class SettingsData : JsonInterface
         Hashtable jsonT = new Hashtable();
         for (int i = 0; i < artObjectsData.Count; i++)
         {
-            Hashtable tempQuest = new Hashtable();
-            tempQuest["ScenePropsGapMin"] = artObjectsData[i].scenePropsGapMin;
-            tempQuest["ScenePropsGapMax"] = artObjectsData[i].scenePropsGapMax;
-            tempQuest["objects"] = GetArtObjectElements(i);
-            jsonT[artObjectsData[i].brekopint] = tempQuest;
+            Hashtable artObjectJson = new Hashtable();
+            artObjectJson["ScenePropsGapMin"] = artObjectsData[i].scenePropsGapMin;
+            artObjectJson["ScenePropsGapMax"] = artObjectsData[i].scenePropsGapMax;
+            artObjectJson["objects"] = GetArtObjectElements(i);
+            jsonT[artObjectsData[i].brekopint] = artObjectJson;
         }
         return jsonT;
     }

@@ -45,13 +45,13 @@ public class Skin : MonoBehaviour
 			{
 				if (weatherObject == null) continue;
 				
-				GameObject obj = Instantiate(weatherObject);
+				GameObject weatherInstance = Instantiate(weatherObject);
 
-				Transform parent = obj.transform;
-				parent.parent = CloudsController.Instance.cameraTarget.transform;
-				parent.transform.localPosition += parent.parent.transform.localPosition;
+				Transform weatherTransform = weatherInstance.transform;
+				weatherTransform.parent = CloudsController.Instance.cameraTarget.transform;
+				weatherTransform.transform.localPosition += weatherTransform.parent.transform.localPosition;
 
-				weatherList.Add(obj);
+				weatherList.Add(weatherInstance);
 			}
 		}
 	}

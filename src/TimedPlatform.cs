@@ -872,11 +872,11 @@ public class TimedPlatform : Platform {
             anim.ResetTrigger("SwipeUp");
             if (isPartOfAttacker) 
             {
-                AnimatorStateInfo c = anim.GetCurrentAnimatorStateInfo(0);
-                bool swipeDown = c.IsName("swipe_down");
-                bool swipeDownEnd = c.IsName("swipe_down_end");
-                bool swipeDownLoop = c.IsName("SwipeDownLoop");
-                if ((!swipeDown && !swipeDownEnd && !swipeDownLoop) || (swipeDownLoop && c.normalizedTime >= 0.9f))
+                AnimatorStateInfo stateInfo = anim.GetCurrentAnimatorStateInfo(0);
+                bool swipeDown = stateInfo.IsName("swipe_down");
+                bool swipeDownEnd = stateInfo.IsName("swipe_down_end");
+                bool swipeDownLoop = stateInfo.IsName("SwipeDownLoop");
+                if ((!swipeDown && !swipeDownEnd && !swipeDownLoop) || (swipeDownLoop && stateInfo.normalizedTime >= 0.9f))
                 {
                     anim.SetTrigger("SwipeDown");
                     StartCoroutine(OnPlayerSwipeUpAction());
@@ -903,11 +903,11 @@ public class TimedPlatform : Platform {
     bool isAllowSwipeDown()
     {
        
-        AnimatorStateInfo a = anim.GetCurrentAnimatorStateInfo(0);
-        bool attack = a.IsName("attack");
-        bool beforeAttac = a.IsName("before_attack");
-        bool beforeAttackLoop = a.IsName("BeforeAttackLoop");
-        bool light = a.IsName("swipe_down_end_light");
+        AnimatorStateInfo stateInfo = anim.GetCurrentAnimatorStateInfo(0);
+        bool attack = stateInfo.IsName("attack");
+        bool beforeAttac = stateInfo.IsName("before_attack");
+        bool beforeAttackLoop = stateInfo.IsName("BeforeAttackLoop");
+        bool light = stateInfo.IsName("swipe_down_end_light");
         
         if (attack || beforeAttackLoop || light || beforeAttac)
         {
