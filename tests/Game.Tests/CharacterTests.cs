@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the carousel, winning, trying and buying a character, themes.
+// The carousel, winning, trying and buying a character, themes.
 public class CharacterTests
 {
     private static CharacterConfig Character(int id)

@@ -97,11 +97,11 @@ public class DataTests
         Assert.Equal("MORTAL,DEFAULT", string.Join(",", mortal.Select(c => c.PlatformType)));
 
         Objects weighted = manager.levelScenario.First(s => s.levelScenarioID == 1).levelScenarioObjects;
-        List<ScenarioComponent> wage = Run(weighted, 10);
-        Assert.Equal(Enums.PlatformType.DEFAULT, wage[0].PlatformType);
-        Assert.Equal(Enums.PlatformType.DEFAULT, wage[9].PlatformType);
+        List<ScenarioComponent> weightedBuilt = Run(weighted, 10);
+        Assert.Equal(Enums.PlatformType.DEFAULT, weightedBuilt[0].PlatformType);
+        Assert.Equal(Enums.PlatformType.DEFAULT, weightedBuilt[9].PlatformType);
         Assert.True(weighted.IsScenarioEnd());
-        Assert.Equal(2, wage.Count(c => c.CoinsType != Enums.CoinsType.none));
+        Assert.Equal(2, weightedBuilt.Count(c => c.CoinsType != Enums.CoinsType.none));
 
         // with no scenario the platform manager deals the platforms, attackers among them
         PlatformManager.Instance.Init();
